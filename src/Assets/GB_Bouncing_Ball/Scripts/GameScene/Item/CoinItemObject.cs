@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CoinItemObject : ItemObject
+{
+    protected override void OnPlayItem(BallObject ballObject)
+    {
+        ballObject.CoinBlackhole();
+        MonoSingletonNoCreate<GameCenterManager>.Instance.GetCoinItem();
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PanelOffline : UIPopupPanel
+{
+	#region Main
+	
+	#endregion
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PanelPerfect : UIPopupPanel
+{
+	#region Main
+
+	#endregion
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// ステージクリア演出
+/// </summary>
+public class PanelStageClear : UIPopupPanel
+{
+}

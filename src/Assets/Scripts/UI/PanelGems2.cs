@@ -1,0 +1,4 @@
+public class PanelGems2 : PanelGems
+{
+
+}

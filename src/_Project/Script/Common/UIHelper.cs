@@ -1,0 +1,8 @@
+using UnityEngine;
+
+//////////////////////////////
+public interface IAttacherObject
+{
+	//////////////////////////////
+	void DetachObject( GameObject go );
+}
