@@ -183,7 +183,7 @@ public class UIPopupPanelManager : MonoBehaviour
 		Instance.PlayPopup( popupPanel, null, false );
 	}
 
-	public static void Play( UIPopupPanel popupPanel, UIPopupPanel[] subPanels )
+	public static void Play( UIPopupPanel popupPanel, params UIPopupPanel[] subPanels )
 	{
 		Instance.PlayPopup( popupPanel, subPanels, false );
 	}
@@ -203,7 +203,7 @@ public class UIPopupPanelManager : MonoBehaviour
 		Instance.PlayPopup( popupPanel, null, true );
 	}
 
-	public static void PlayPopup( UIPopupPanel popupPanel, UIPopupPanel[] subPanels )
+	public static void PlayPopup( UIPopupPanel popupPanel, params UIPopupPanel[] subPanels )
 	{
 		Instance.PlayPopup( popupPanel, subPanels, true );
 	}

@@ -59,7 +59,7 @@ public class AccountManager : MonoSingletonNoCreate<AccountManager> {
 	public int Coin {get {return Singleton<SaveData>.Instance.LoadInt(SaveData.SaveType.Coin, CommonDefine.ACCOUNT_INIT_COIN);}}
 	public int ServerCoin {
 		get {
-			if ( MonoSingletonNoCreate<PhaseManager>.Instance.CurrentPhase == PhaseManager.Phase.Result ) {
+			if ( MonoSingletonNoCreate<PhaseManager>.Instance.CurrentPhase == (int)PhaseManager.Phase.Result ) {
 				return Coin - m_lastGameCoin;
 			}
 			return Coin;

@@ -1,0 +1,13 @@
+// Stand-in for Unity's Font: a named font asset with its material, drawing nothing.
+namespace UnityEngine
+{
+	public class Font : Object
+	{
+		public Font() { }
+
+		public Font(string name) { this.name = name; }
+
+		public Material material { get; set; }
+		public int fontSize { get; set; }
+	}
+}

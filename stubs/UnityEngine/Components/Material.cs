@@ -1,0 +1,94 @@
+// Stand-in for Unity's Material: a shader and named properties, state only.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Material : Object
+	{
+		private Dictionary<string, float> m_floats = new Dictionary<string, float>();
+		private Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
+		private Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
+		private Dictionary<string, Vector2> m_offsets = new Dictionary<string, Vector2>();
+		private Dictionary<string, Vector2> m_scales = new Dictionary<string, Vector2>();
+		private int m_renderQueue = -1;
+
+		public Material(Shader shader)
+		{
+			this.shader = shader;
+			name = shader != null ? shader.name : "";
+		}
+
+		public Material(Material source)
+		{
+			shader = source.shader;
+			name = source.name;
+			m_renderQueue = source.m_renderQueue;
+			m_floats = new Dictionary<string, float>(source.m_floats);
+			m_colors = new Dictionary<string, Color>(source.m_colors);
+			m_textures = new Dictionary<string, Texture>(source.m_textures);
+			m_offsets = new Dictionary<string, Vector2>(source.m_offsets);
+			m_scales = new Dictionary<string, Vector2>(source.m_scales);
+		}
+
+		internal override Object CloneAsset() { return new Material(this); }
+
+		public Shader shader { get; set; }
+
+		// -1 until set: then the shader's queue.
+		public int renderQueue
+		{
+			get { return m_renderQueue >= 0 ? m_renderQueue : (shader != null ? shader.renderQueue : 2000); }
+			set { m_renderQueue = value; }
+		}
+
+		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
+		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
+
+		public void SetFloat(string name, float value) { m_floats[name] = value; }
+
+		public float GetFloat(string name)
+		{
+			float value;
+			return m_floats.TryGetValue(name, out value) ? value : 0f;
+		}
+
+		public void SetColor(string name, Color value) { m_colors[name] = value; }
+
+		public Color GetColor(string name)
+		{
+			Color value;
+			return m_colors.TryGetValue(name, out value) ? value : Color.white;
+		}
+
+		public void SetTexture(string name, Texture value) { m_textures[name] = value; }
+
+		public Texture GetTexture(string name)
+		{
+			Texture value;
+			return m_textures.TryGetValue(name, out value) ? value : null;
+		}
+
+		public void SetTextureOffset(string name, Vector2 value) { m_offsets[name] = value; }
+
+		public Vector2 GetTextureOffset(string name)
+		{
+			Vector2 value;
+			return m_offsets.TryGetValue(name, out value) ? value : Vector2.zero;
+		}
+
+		public void SetTextureScale(string name, Vector2 value) { m_scales[name] = value; }
+
+		public Vector2 GetTextureScale(string name)
+		{
+			Vector2 value;
+			return m_scales.TryGetValue(name, out value) ? value : Vector2.one;
+		}
+
+		public bool HasProperty(string name)
+		{
+			return m_floats.ContainsKey(name) || m_colors.ContainsKey(name) || m_textures.ContainsKey(name);
+		}
+	}
+}

@@ -1,0 +1,8 @@
+// Stand-in for Unity's AsyncOperation: the work is done at once here.
+namespace UnityEngine
+{
+	public class AsyncOperation : YieldInstruction
+	{
+		public bool isDone { get { return true; } }
+	}
+}

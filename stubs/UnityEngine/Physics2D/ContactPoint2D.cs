@@ -1,0 +1,11 @@
+// Stand-in for Unity's ContactPoint2D: where two colliders touched, the normal pointing toward the receiver.
+namespace UnityEngine
+{
+	public struct ContactPoint2D
+	{
+		public Vector2 point { get; internal set; }
+		public Vector2 normal { get; internal set; }
+		public Collider2D collider { get; internal set; }
+		public Collider2D otherCollider { get; internal set; }
+	}
+}

@@ -1,0 +1,37 @@
+// Stand-in for Unity's Rigidbody2D: a body that Physics2D.Step moves by its velocity (kinematic bodies stay put).
+namespace UnityEngine
+{
+	public class Rigidbody2D : Component
+	{
+		internal Vector2 m_force;
+
+		public Vector2 velocity { get; set; }
+		public float angularVelocity { get; set; }
+		public bool isKinematic { get; set; }
+		public float gravityScale { get; set; } = 1f;
+		public float mass { get; set; } = 1f;
+
+		public Vector2 position
+		{
+			get { return transform.position; }
+			set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
+		}
+
+		// A force acts over the next step; an impulse changes the velocity now.
+		public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
+
+		public void AddForce(Vector2 force, ForceMode2D mode)
+		{
+			if (mode == ForceMode2D.Impulse)
+				velocity += force / mass;
+			else
+				m_force += force;
+		}
+	}
+
+	public enum ForceMode2D
+	{
+		Force = 0,
+		Impulse = 1
+	}
+}

@@ -1,0 +1,31 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test starts on a clean data folder and a new scene built by the example's own code.
+public static class TestGame
+{
+	public static void CleanData()
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "bouncingball-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(folder);
+		Environment.SetEnvironmentVariable("BOUNCINGBALL_DATA", folder);
+		Host.Reset();
+	}
+
+	// A new player's game from its start to the main menu.
+	public static void StartToMain()
+	{
+		CleanData();
+		GameScene.Build();
+		GameScene.Wait(10);
+	}
+
+	public static T Panel<T>() where T : UIPopupPanel
+	{
+		return MonoSingletonNoCreate<PopupUI>.Instance.GetPanel<T>();
+	}
+}
