@@ -19,6 +19,33 @@ public static class GameScene
 
 	public static GameObject UIRootObject { get; private set; }
 
+	// What the saved scene holds that the fields' types don't say: the objects the game takes a component from,
+	// and the lengths of the arrays that the game indexes.
+	static GameScene()
+	{
+		Type[] button = { typeof(UIButton), typeof(BoxCollider) };
+		Type[] toggle = { typeof(UIToggle), typeof(BoxCollider) };
+		foreach (var key in new[] { "PanelResult.btnPowerUp", "PanelCollection.btnStart", "PanelCollection.btnShare",
+			"PanelCollection.btnGacha", "PanelPowerUp.btnPowerUp", "PanelInvite.btnInvite", "PanelWinPrize.btnDrawBallGem",
+			"PanelGame.btnBoost" })
+		{
+			Host.ExtraComponents[key] = button;
+		}
+		Host.ExtraComponents["PanelInvite.btnSelectAll"] = toggle;
+		Host.ExtraComponents["PanelInviteSlot.btnSelect"] = toggle;
+
+		int languages = Enum.GetValues(typeof(CommonDefine.LANGUAGE)).Length - 1;
+		foreach (var field in new[] { "labelLanguage", "goSelected", "btnLanguage" })
+		{
+			Host.ArrayLengths["PanelLanguage." + field] = languages;
+		}
+		foreach (var field in new[] { "btnCoinTab", "btnGemTab", "btnBoostTab" })
+		{
+			Host.ArrayLengths["PanelShop." + field] = 1;
+		}
+		Host.ArrayLengths["PanelMainmenu.texBalls"] = 1;
+	}
+
 	// A fresh scene: the managers, and a UIRoot with its camera and every popup panel named by its class.
 	public static void Build()
 	{
@@ -43,12 +70,28 @@ public static class GameScene
 				panel.AddComponent<UIPanel>();
 				panel.AddComponent(type);
 			}
+			PanelMainmenuScrollView(UIRootObject.GetComponentInChildren<PanelMainmenu>(true));
 
 			foreach (var type in s_managers)
 			{
 				new GameObject(type.Name).AddComponent(type);
 			}
 		});
+	}
+
+	// The main menu's pages scroll in one view that centres on a page.
+	static void PanelMainmenuScrollView(PanelMainmenu panel)
+	{
+		var view = new GameObject("uiScrollView");
+		view.transform.SetParent(panel.transform, false);
+		view.AddComponent<UIPanel>();
+		Set(panel, "uiScrollView", view.AddComponent<UIScrollView>());
+		Set(panel, "rankCenterOnChild", view.AddComponent<UICenterOnChild>());
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 	}
 
 	// Runs frames for that much time.

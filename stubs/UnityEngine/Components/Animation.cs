@@ -9,9 +9,6 @@ namespace UnityEngine
 		private Dictionary<string, AnimationState> m_states = new Dictionary<string, AnimationState>();
 		private AnimationClip m_clip;
 
-		public bool playAutomatically { get; set; } = true;
-		public WrapMode wrapMode { get; set; }
-
 		// The default clip (a blank placeholder when the scene gave none).
 		public AnimationClip clip
 		{
@@ -65,25 +62,16 @@ namespace UnityEngine
 
 		public bool Play() { return Play(clip.name); }
 
-		public bool Play(PlayMode mode) { return Play(clip.name, mode); }
-
-		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
-
-		public bool Play(string animation, PlayMode mode)
+		public bool Play(string animation)
 		{
 			AnimationState state = GetOrAdd(animation ?? "");
 			foreach (AnimationState s in m_states.Values)
 				if (s != state)
 					s.enabled = false;
 			state.enabled = true;
-			state.weight = 1f;
 			state.time = state.speed >= 0f ? 0f : state.length;
 			return true;
 		}
-
-		public void CrossFade(string animation) { Play(animation); }
-
-		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 
 		public void Stop()
 		{
@@ -92,22 +80,6 @@ namespace UnityEngine
 				s.enabled = false;
 				s.time = 0f;
 			}
-		}
-
-		public void Stop(string name)
-		{
-			AnimationState state = Find(name);
-			if (state != null)
-			{
-				state.enabled = false;
-				state.time = 0f;
-			}
-		}
-
-		public void Rewind()
-		{
-			foreach (AnimationState s in m_states.Values)
-				s.time = 0f;
 		}
 
 		public void Rewind(string name)
@@ -123,9 +95,4 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator() { return new List<AnimationState>(m_states.Values).GetEnumerator(); }
 	}
 
-	public enum PlayMode
-	{
-		StopSameLayer = 0,
-		StopAll = 4
-	}
 }

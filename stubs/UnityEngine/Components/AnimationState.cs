@@ -15,7 +15,6 @@ namespace UnityEngine
 		public bool enabled { get; set; }
 		public float time { get; set; }
 		public float speed { get; set; } = 1f;
-		public float weight { get; set; }
 		public WrapMode wrapMode { get; set; }
 		public float length { get { return clip.length; } }
 

@@ -13,10 +13,9 @@ namespace UnityEngine
 		public float pitch { get; set; } = 1f;
 		public bool mute { get; set; }
 		public bool loop { get; set; }
-		public bool playOnAwake { get; set; } = true;
 
 		// Seconds played of the current clip.
-		public float time
+		private float Elapsed
 		{
 			get
 			{
@@ -32,7 +31,7 @@ namespace UnityEngine
 			{
 				if (!m_playing || m_paused || clip == null)
 					return false;
-				return loop || time < clip.length;
+				return loop || Elapsed < clip.length;
 			}
 		}
 
@@ -53,7 +52,7 @@ namespace UnityEngine
 		{
 			if (!m_playing || m_paused)
 				return;
-			m_pausedAt = time;
+			m_pausedAt = Elapsed;
 			m_paused = true;
 		}
 

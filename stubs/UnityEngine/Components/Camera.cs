@@ -1,6 +1,4 @@
-// Stand-in for Unity's Camera: renders nothing; maps between screen, viewport and world from its transform and the screen size.
-using System.Collections.Generic;
-
+// Stand-in for Unity's Camera: renders nothing; maps between screen, viewport and world as an orthographic camera (its transform, orthographicSize and the screen size).
 namespace UnityEngine
 {
 	public class Camera : Behaviour
@@ -9,10 +7,6 @@ namespace UnityEngine
 
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
-		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
-		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public RenderTexture targetTexture { get; set; }
@@ -29,18 +23,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Camera[] allCameras
-		{
-			get
-			{
-				List<Camera> list = new List<Camera>();
-				foreach (Camera cam in FindObjectsOfType<Camera>())
-					if (cam.enabled)
-						list.Add(cam);
-				return list.ToArray();
-			}
-		}
-
 		public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
 		public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
 
@@ -50,17 +32,9 @@ namespace UnityEngine
 			set { m_aspect = value; }
 		}
 
-		public void ResetAspect() { m_aspect = -1f; }
-
-		// Half the view's height at distance z in front of the camera.
-		private float HalfHeight(float z)
-		{
-			return orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * z;
-		}
-
 		public Vector3 ViewportToWorldPoint(Vector3 p)
 		{
-			float half = HalfHeight(p.z);
+			float half = orthographicSize;
 			Vector3 local = new Vector3((p.x * 2f - 1f) * half * aspect, (p.y * 2f - 1f) * half, p.z);
 			return transform.position + transform.rotation * local;
 		}
@@ -68,14 +42,12 @@ namespace UnityEngine
 		public Vector3 WorldToViewportPoint(Vector3 p)
 		{
 			Vector3 local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
-			float half = HalfHeight(local.z);
-			if (half == 0f)
-				return new Vector3(0.5f, 0.5f, local.z);
+			float half = orthographicSize;
 			return new Vector3((local.x / (half * aspect) + 1f) * 0.5f, (local.y / half + 1f) * 0.5f, local.z);
 		}
 
-		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z); }
-		public Vector3 ViewportToScreenPoint(Vector3 p) { return new Vector3(p.x * pixelWidth, p.y * pixelHeight, p.z); }
+		private Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z); }
+		private Vector3 ViewportToScreenPoint(Vector3 p) { return new Vector3(p.x * pixelWidth, p.y * pixelHeight, p.z); }
 		public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(ScreenToViewportPoint(p)); }
 		public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
 

@@ -8,6 +8,5 @@ namespace UnityEngine
 		public Font(string name) { this.name = name; }
 
 		public Material material { get; set; }
-		public int fontSize { get; set; }
 	}
 }

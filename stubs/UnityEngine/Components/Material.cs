@@ -8,8 +8,6 @@ namespace UnityEngine
 		private Dictionary<string, float> m_floats = new Dictionary<string, float>();
 		private Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
 		private Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
-		private Dictionary<string, Vector2> m_offsets = new Dictionary<string, Vector2>();
-		private Dictionary<string, Vector2> m_scales = new Dictionary<string, Vector2>();
 		private int m_renderQueue = -1;
 
 		public Material(Shader shader)
@@ -26,8 +24,8 @@ namespace UnityEngine
 			m_floats = new Dictionary<string, float>(source.m_floats);
 			m_colors = new Dictionary<string, Color>(source.m_colors);
 			m_textures = new Dictionary<string, Texture>(source.m_textures);
-			m_offsets = new Dictionary<string, Vector2>(source.m_offsets);
-			m_scales = new Dictionary<string, Vector2>(source.m_scales);
+			mainTextureOffset = source.mainTextureOffset;
+			mainTextureScale = source.mainTextureScale;
 		}
 
 		internal override Object CloneAsset() { return new Material(this); }
@@ -43,8 +41,8 @@ namespace UnityEngine
 
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
+		public Vector2 mainTextureOffset { get; set; }
+		public Vector2 mainTextureScale { get; set; } = Vector2.one;
 
 		public void SetFloat(string name, float value) { m_floats[name] = value; }
 
@@ -68,27 +66,6 @@ namespace UnityEngine
 		{
 			Texture value;
 			return m_textures.TryGetValue(name, out value) ? value : null;
-		}
-
-		public void SetTextureOffset(string name, Vector2 value) { m_offsets[name] = value; }
-
-		public Vector2 GetTextureOffset(string name)
-		{
-			Vector2 value;
-			return m_offsets.TryGetValue(name, out value) ? value : Vector2.zero;
-		}
-
-		public void SetTextureScale(string name, Vector2 value) { m_scales[name] = value; }
-
-		public Vector2 GetTextureScale(string name)
-		{
-			Vector2 value;
-			return m_scales.TryGetValue(name, out value) ? value : Vector2.one;
-		}
-
-		public bool HasProperty(string name)
-		{
-			return m_floats.ContainsKey(name) || m_colors.ContainsKey(name) || m_textures.ContainsKey(name);
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Mesh: vertex, uv, color and triangle arrays, with CombineMeshes merging them for real.
+// Stand-in for Unity's Mesh: vertex, uv and triangle arrays, with CombineMeshes merging them for real.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		private Vector3[] m_vertices = new Vector3[0];
 		private Vector2[] m_uv = new Vector2[0];
-		private Color32[] m_colors32 = new Color32[0];
 		private List<int[]> m_subMeshes = new List<int[]> { new int[0] };
 
 		public Vector3[] vertices
@@ -20,12 +19,6 @@ namespace UnityEngine
 		{
 			get { return (Vector2[])m_uv.Clone(); }
 			set { m_uv = value != null ? (Vector2[])value.Clone() : new Vector2[0]; }
-		}
-
-		public Color32[] colors32
-		{
-			get { return (Color32[])m_colors32.Clone(); }
-			set { m_colors32 = value != null ? (Color32[])value.Clone() : new Color32[0]; }
 		}
 
 		// Every sub-mesh's triangles, one after another.
@@ -44,41 +37,13 @@ namespace UnityEngine
 			}
 		}
 
-		public int vertexCount { get { return m_vertices.Length; } }
-		public int subMeshCount { get { return m_subMeshes.Count; } }
-
-		public int[] GetTriangles(int submesh) { return (int[])m_subMeshes[submesh].Clone(); }
-
-		public Bounds bounds
-		{
-			get
-			{
-				if (m_vertices.Length == 0)
-					return new Bounds();
-				Bounds b = new Bounds(m_vertices[0], Vector3.zero);
-				foreach (Vector3 v in m_vertices)
-					b.Encapsulate(v);
-				return b;
-			}
-		}
-
-		public void Clear()
-		{
-			m_vertices = new Vector3[0];
-			m_uv = new Vector2[0];
-			m_colors32 = new Color32[0];
-			m_subMeshes = new List<int[]> { new int[0] };
-		}
-
 		// Appends each instance's sub-mesh; the vertices moved by its matrix when useMatrices is set.
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
 		{
 			List<Vector3> vertices = new List<Vector3>();
 			List<Vector2> uv = new List<Vector2>();
-			List<Color32> colors = new List<Color32>();
 			List<int[]> subMeshes = new List<int[]>();
 			List<int> merged = new List<int>();
-			bool anyColors = false;
 
 			foreach (CombineInstance ci in combine)
 			{
@@ -89,11 +54,7 @@ namespace UnityEngine
 				foreach (Vector3 v in m.m_vertices)
 					vertices.Add(useMatrices ? ci.transform.MultiplyPoint3x4(v) : v);
 				for (int i = 0; i < m.m_vertices.Length; ++i)
-				{
 					uv.Add(i < m.m_uv.Length ? m.m_uv[i] : Vector2.zero);
-					colors.Add(i < m.m_colors32.Length ? m.m_colors32[i] : new Color32(255, 255, 255, 255));
-				}
-				anyColors |= m.m_colors32.Length > 0;
 
 				int[] source = m.m_subMeshes[Mathf.Clamp(ci.subMeshIndex, 0, m.m_subMeshes.Count - 1)];
 				int[] shifted = new int[source.Length];
@@ -107,7 +68,6 @@ namespace UnityEngine
 
 			m_vertices = vertices.ToArray();
 			m_uv = uv.ToArray();
-			m_colors32 = anyColors ? colors.ToArray() : new Color32[0];
 			if (mergeSubMeshes)
 				subMeshes.Add(merged.ToArray());
 			if (subMeshes.Count == 0)
@@ -123,7 +83,6 @@ namespace UnityEngine
 			copy.name = name;
 			copy.m_vertices = (Vector3[])m_vertices.Clone();
 			copy.m_uv = (Vector2[])m_uv.Clone();
-			copy.m_colors32 = (Color32[])m_colors32.Clone();
 			copy.m_subMeshes = new List<int[]>();
 			foreach (int[] sub in m_subMeshes)
 				copy.m_subMeshes.Add((int[])sub.Clone());

@@ -1,77 +1,52 @@
-// Stand-in for Unity's ParticleSystem: emits nothing; keeps whether it plays and its time.
+// Stand-in for Unity's ParticleSystem: emits nothing; keeps whether it (and its child systems) play and their time.
 namespace UnityEngine
 {
 	public class ParticleSystem : Component
 	{
 		private bool m_playing;
 		private bool m_paused;
+		private float m_time;
 
-		public float time { get; set; }
 		public bool isPlaying { get { return m_playing && !m_paused; } }
-		public bool isPaused { get { return m_paused; } }
-		public bool isStopped { get { return !m_playing; } }
 
-		public void Play() { Play(true); }
-
-		public void Play(bool withChildren)
+		public void Play()
 		{
-			m_playing = true;
-			m_paused = false;
-			ForChildren(withChildren, ps => { ps.m_playing = true; ps.m_paused = false; });
+			foreach (ParticleSystem ps in WithChildren(true))
+			{
+				ps.m_playing = true;
+				ps.m_paused = false;
+			}
 		}
 
-		public void Stop() { Stop(true); }
-
-		public void Stop(bool withChildren)
+		public void Stop()
 		{
-			m_playing = false;
-			m_paused = false;
-			ForChildren(withChildren, ps => { ps.m_playing = false; ps.m_paused = false; });
+			foreach (ParticleSystem ps in WithChildren(true))
+			{
+				ps.m_playing = false;
+				ps.m_paused = false;
+			}
 		}
 
-		public void Pause() { Pause(true); }
-
-		public void Pause(bool withChildren)
+		public void Clear()
 		{
-			m_paused = true;
-			ForChildren(withChildren, ps => ps.m_paused = true);
-		}
-
-		public void Clear() { Clear(true); }
-
-		public void Clear(bool withChildren)
-		{
-			time = 0f;
-			ForChildren(withChildren, ps => ps.time = 0f);
+			foreach (ParticleSystem ps in WithChildren(true))
+				ps.m_time = 0f;
 		}
 
 		// Advances the time by t (from 0 when restart); the system is then paused, as Unity leaves it.
 		public void Simulate(float t, bool withChildren, bool restart)
 		{
-			if (restart)
-				time = 0f;
-			time += t;
-			m_playing = true;
-			m_paused = true;
-			ForChildren(withChildren, ps =>
+			foreach (ParticleSystem ps in WithChildren(withChildren))
 			{
-				if (restart)
-					ps.time = 0f;
-				ps.time += t;
+				ps.m_time = (restart ? 0f : ps.m_time) + t;
 				ps.m_playing = true;
 				ps.m_paused = true;
-			});
+			}
 		}
 
-		public void Simulate(float t) { Simulate(t, true, true); }
-
-		private void ForChildren(bool withChildren, System.Action<ParticleSystem> action)
+		private ParticleSystem[] WithChildren(bool withChildren)
 		{
-			if (!withChildren)
-				return;
-			foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true))
-				if (ps != this)
-					action(ps);
+			return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new ParticleSystem[] { this };
 		}
 	}
 }

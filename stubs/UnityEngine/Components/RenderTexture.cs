@@ -20,10 +20,6 @@ namespace UnityEngine
 
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
-
-		public bool Create() { return true; }
-
-		public void Release() { }
 	}
 
 	public enum RenderTextureFormat

@@ -10,7 +10,6 @@ namespace UnityEngine
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 		public int sortingOrder { get; set; }
 		public int sortingLayerID { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
 
 		public Material sharedMaterial
 		{
@@ -18,16 +17,6 @@ namespace UnityEngine
 			set
 			{
 				m_sharedMaterials = new Material[] { value };
-				m_materialOwner = 0;
-			}
-		}
-
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])m_sharedMaterials.Clone(); }
-			set
-			{
-				m_sharedMaterials = value != null ? (Material[])value.Clone() : new Material[0];
 				m_materialOwner = 0;
 			}
 		}

@@ -5,21 +5,8 @@ namespace UnityEngine
 	{
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Rect textureRect { get { return rect; } }
 		public Vector2 pivot { get; private set; }
 		public float pixelsPerUnit { get; private set; }
-		public Vector4 border { get; private set; }
-
-		// The sprite's local box in world units, around its pivot.
-		public Bounds bounds
-		{
-			get
-			{
-				Vector2 size = new Vector2(rect.width, rect.height) / pixelsPerUnit;
-				Vector2 center = (new Vector2(rect.width / 2f, rect.height / 2f) - pivot) / pixelsPerUnit;
-				return new Bounds(center, size);
-			}
-		}
 
 		// pivot is given relative to the rect (0..1), kept in pixels as Unity does.
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)

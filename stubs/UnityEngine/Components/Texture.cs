@@ -5,21 +5,6 @@ namespace UnityEngine
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public TextureWrapMode wrapMode { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-	}
-
-	public enum TextureWrapMode
-	{
-		Repeat,
-		Clamp
-	}
-
-	public enum FilterMode
-	{
-		Point,
-		Bilinear,
-		Trilinear
 	}
 
 	public enum TextureFormat

@@ -28,29 +28,20 @@ namespace UnityEngine
 			return copy;
 		}
 
-		public Color GetPixel(int x, int y)
+		private Color GetPixel(int x, int y)
 		{
 			x = Mathf.Clamp(x, 0, width - 1);
 			y = Mathf.Clamp(y, 0, height - 1);
 			return m_pixels[y * width + x];
 		}
 
-		public void SetPixel(int x, int y, Color color)
+		private void SetPixel(int x, int y, Color color)
 		{
 			if (x >= 0 && y >= 0 && x < width && y < height)
 				m_pixels[y * width + x] = color;
 		}
 
 		public Color[] GetPixels() { return (Color[])m_pixels.Clone(); }
-
-		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-		{
-			Color[] block = new Color[blockWidth * blockHeight];
-			for (int j = 0; j < blockHeight; ++j)
-				for (int i = 0; i < blockWidth; ++i)
-					block[j * blockWidth + i] = GetPixel(x + i, y + j);
-			return block;
-		}
 
 		public void SetPixels(Color[] colors) { SetPixels(0, 0, width, height, colors); }
 
@@ -63,14 +54,6 @@ namespace UnityEngine
 					if (k < colors.Length)
 						SetPixel(x + i, y + j, colors[k]);
 				}
-		}
-
-		public Color32[] GetPixels32()
-		{
-			Color32[] result = new Color32[m_pixels.Length];
-			for (int i = 0; i < m_pixels.Length; ++i)
-				result[i] = m_pixels[i];
-			return result;
 		}
 
 		// Copies from the active RenderTexture; the screen itself is black here.
@@ -89,8 +72,6 @@ namespace UnityEngine
 		}
 
 		public void Apply() { }
-
-		public void Apply(bool updateMipmaps) { }
 
 		// An 8-bit RGBA PNG, rows top to bottom, each with filter 0.
 		public byte[] EncodeToPNG()

@@ -11,6 +11,11 @@ namespace UnityEngine
 
 		public static float FrameTime { get; set; } = 1f / 60f;
 
+		// What the saved scene holds beyond the fields' own types, by "DeclaringType.field": the length of a
+		// serialized array (elements are children named field0, field1...), and more components on a field's object.
+		public static readonly Dictionary<string, int> ArrayLengths = new Dictionary<string, int>();
+		public static readonly Dictionary<string, Type[]> ExtraComponents = new Dictionary<string, Type[]>();
+
 		// Ends the current scene and starts the clocks, input and saved settings afresh.
 		public static void Reset()
 		{
@@ -73,12 +78,17 @@ namespace UnityEngine
 				MonoBehaviour mb = item.Key;
 				foreach (FieldInfo f in Cloner.Fields(mb.GetType(), false))
 				{
+					if (f.FieldType.IsArray && f.GetValue(mb) == null)
+					{
+						f.SetValue(mb, MakeArray(mb.gameObject, f, item.Value, work));
+						continue;
+					}
 					if (!typeof(Object).IsAssignableFrom(f.FieldType)) continue;
 					Object value = f.GetValue(mb) as Object;
 					if (value) continue;
 					value = FindInChildren(mb.gameObject, f);
 					if (value == null) value = OnlyOne(f.FieldType, before, single);
-					if (value == null && item.Value < FillDepth) value = MakeChild(mb.gameObject, f, item.Value, work);
+					if (value == null && item.Value < FillDepth) value = MakeChild(mb.gameObject, f.Name, f.FieldType, Key(f), item.Value, work);
 					if (value != null) f.SetValue(mb, value);
 				}
 			}
@@ -134,19 +144,37 @@ namespace UnityEngine
 			return found;
 		}
 
-		static Object MakeChild(GameObject owner, FieldInfo f, int depth, Queue<KeyValuePair<MonoBehaviour, int>> work)
+		static string Key(FieldInfo f) { return f.DeclaringType.Name + "." + f.Name; }
+
+		// A serialized array that no scene set loads empty, or with the length the host gave it.
+		static Array MakeArray(GameObject owner, FieldInfo f, int depth, Queue<KeyValuePair<MonoBehaviour, int>> work)
 		{
-			Type type = f.FieldType;
+			Type element = f.FieldType.GetElementType();
+			int length;
+			ArrayLengths.TryGetValue(Key(f), out length);
+			Array array = Array.CreateInstance(element, length);
+			if (!typeof(Object).IsAssignableFrom(element) || depth >= FillDepth) return array;
+			for (int i = 0; i < length; i++) array.SetValue(MakeChild(owner, f.Name + i, element, Key(f), depth, work), i);
+			return array;
+		}
+
+		static Object MakeChild(GameObject owner, string name, Type type, string key, int depth, Queue<KeyValuePair<MonoBehaviour, int>> work)
+		{
 			bool component = typeof(Component).IsAssignableFrom(type);
 			if (type == typeof(Object)) return null;
-			if (type != typeof(GameObject) && !component) return Resources.Blank(type, f.Name);
+			if (type != typeof(GameObject) && !component) return Resources.Blank(type, name);
 			if (type.IsAbstract) return null;
-			GameObject child = new GameObject(f.Name);
+			GameObject child = new GameObject(name);
 			child.transform.m_Parent = owner.transform;
 			owner.transform.m_Children.Add(child.transform);
-			if (type == typeof(GameObject)) return child;
-			if (type == typeof(Transform)) return child.transform;
-			Component c = child.AddComponent(type);
+			Type[] extra;
+			if (ExtraComponents.TryGetValue(key, out extra))
+			{
+				foreach (Type t in extra) child.AddComponent(t);
+			}
+			Object c = child;
+			if (type == typeof(Transform)) c = child.transform;
+			else if (type != typeof(GameObject)) c = child.GetComponent(type) ?? child.AddComponent(type);
 			foreach (Component added in child.m_Components)
 			{
 				if (added is MonoBehaviour) work.Enqueue(new KeyValuePair<MonoBehaviour, int>((MonoBehaviour)added, depth + 1));
