@@ -1,11 +1,15 @@
 // Stand-in for NGUI's UIScrollView: a panel whose content scrolls by moving the panel's transform
 // while its clip offset moves the other way, so the clipped window stays in place.
-// Moves are made at once, so there is never a spring in motion.
+// Moves are made at once, so there is never a spring in motion. A press on the view drags its content with the
+// touch; let go, a UICenterOnChild under it centres the nearest child.
 using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
 	private UIPanel m_panel;
+	private bool m_isPressed;
+	private bool m_isDragging;
+	private Vector3 m_lastTouch;
 
 	public UIPanel panel
 	{
@@ -29,5 +33,28 @@ public class UIScrollView : MonoBehaviour
 			Vector2 offset = panel.clipOffset;
 			panel.clipOffset = new Vector2(offset.x - relative.x, offset.y - relative.y);
 		}
+	}
+
+	void OnPress(bool isPressed)
+	{
+		m_isPressed = isPressed;
+	}
+
+	void Update()
+	{
+		if (!m_isDragging)
+		{
+			m_isDragging = m_isPressed;
+			m_lastTouch = Input.mousePosition;
+			return;
+		}
+
+		MoveRelative(Input.mousePosition - m_lastTouch);
+		m_lastTouch = Input.mousePosition;
+		if (m_isPressed) return;
+
+		m_isDragging = false;
+		UICenterOnChild center = GetComponentInChildren<UICenterOnChild>();
+		if (center != null) center.Recenter();
 	}
 }

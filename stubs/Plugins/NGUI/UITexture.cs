@@ -1,12 +1,9 @@
 // Stand-in for NGUI's UITexture: a widget showing a texture, or its material's texture when it has none.
-// Extra textures for the shader are kept by property name.
-using System.Collections.Generic;
+// Extra textures for the shader are set by property name on the material it is drawn with.
 using UnityEngine;
 
 public class UITexture : UIBasicSprite
 {
-	private Dictionary<string, Texture> m_dicTexture = new Dictionary<string, Texture>();
-
 	public override Texture mainTexture
 	{
 		get
@@ -19,6 +16,6 @@ public class UITexture : UIBasicSprite
 
 	public void SetTexture(string propertyName, Texture texture)
 	{
-		m_dicTexture[propertyName] = texture;
+		if (material != null) material.SetTexture(propertyName, texture);
 	}
 }

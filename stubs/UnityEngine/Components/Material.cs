@@ -8,19 +8,17 @@ namespace UnityEngine
 		private Dictionary<string, float> m_floats = new Dictionary<string, float>();
 		private Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
 		private Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
-		private int m_renderQueue = -1;
 
 		public Material(Shader shader)
 		{
 			this.shader = shader;
-			name = shader != null ? shader.name : "";
 		}
 
 		public Material(Material source)
 		{
 			shader = source.shader;
 			name = source.name;
-			m_renderQueue = source.m_renderQueue;
+			renderQueue = source.renderQueue;
 			m_floats = new Dictionary<string, float>(source.m_floats);
 			m_colors = new Dictionary<string, Color>(source.m_colors);
 			m_textures = new Dictionary<string, Texture>(source.m_textures);
@@ -32,12 +30,8 @@ namespace UnityEngine
 
 		public Shader shader { get; set; }
 
-		// -1 until set: then the shader's queue.
-		public int renderQueue
-		{
-			get { return m_renderQueue >= 0 ? m_renderQueue : (shader != null ? shader.renderQueue : 2000); }
-			set { m_renderQueue = value; }
-		}
+		// The geometry queue until set.
+		public int renderQueue { get; set; } = 2000;
 
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }

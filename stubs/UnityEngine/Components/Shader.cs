@@ -7,8 +7,6 @@ namespace UnityEngine
 	{
 		private static readonly Dictionary<string, Shader> s_shaders = new Dictionary<string, Shader>();
 
-		public int renderQueue { get; private set; } = 2000;
-
 		public static Shader Find(string name)
 		{
 			if (name == null)
@@ -18,8 +16,6 @@ namespace UnityEngine
 			{
 				shader = new Shader();
 				shader.name = name;
-				if (name.Contains("Transparent") || name.Contains("Unlit") || name.Contains("Sprites") || name.Contains("Particles"))
-					shader.renderQueue = 3000;
 				s_shaders[name] = shader;
 			}
 			return shader;

@@ -24,6 +24,7 @@ namespace UnityEngine
 			Input.Clear();
 			GUI.Clear();
 			Screen.Reset();
+			Random.ResetState();
 			PlayerPrefs.Load();
 		}
 

@@ -331,6 +331,7 @@ namespace UnityEngine
 			RunInvokes();
 			Resume(Coroutine.WaitKind.Frame);
 			Each("LateUpdate", false);
+			Each("OnRenderObject", false);
 			Each("OnGUI", false);
 			Resume(Coroutine.WaitKind.EndOfFrame);
 			RunDestroys();

@@ -4,9 +4,7 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Collider2D otherCollider { get; internal set; }
 		public Rigidbody2D rigidbody { get; internal set; }
-		public Rigidbody2D otherRigidbody { get; internal set; }
 		public ContactPoint2D[] contacts { get; internal set; }
 
 		// The receiver's velocity less the other's, from before the contact.

@@ -2,15 +2,13 @@
 // Each step moves the non-kinematic bodies by their velocity, then finds the colliders that start to
 // overlap: triggers get OnTriggerEnter2D (OnTriggerExit2D when they part), solid pairs with a dynamic
 // body get OnCollisionEnter2D after the dynamic body is pushed out and bounced off (restitution 1).
-// Shapes are axis-aligned boxes and circles; rotation is ignored.
+// Layers set apart by IgnoreLayerCollision never meet. Shapes are axis-aligned boxes and circles; rotation is ignored.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public static class Physics2D
 	{
-		public const int DefaultRaycastLayers = -5;
-
 		private struct Shape
 		{
 			public Vector2 center;
@@ -27,11 +25,25 @@ namespace UnityEngine
 
 		private static Dictionary<long, Touch> s_touching = new Dictionary<long, Touch>();
 
-		public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
+		// Layer pairs that do not meet, each kept as (low << 5) | high.
+		private static readonly HashSet<int> s_ignoredLayers = new HashSet<int>();
+
+		// Unity's default gravity, scaled by each body's gravityScale.
+		private static readonly Vector2 s_gravity = new Vector2(0f, -9.81f);
+
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		{
+			if (ignore)
+				s_ignoredLayers.Add(LayerPair(layer1, layer2));
+			else
+				s_ignoredLayers.Remove(LayerPair(layer1, layer2));
+		}
+
+		private static int LayerPair(int a, int b) { return a < b ? (a << 5) | b : (b << 5) | a; }
 
 		#region Queries
 
-		public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers)
+		public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask)
 		{
 			Shape area = new Shape();
 			area.center = (pointA + pointB) * 0.5f;
@@ -40,7 +52,7 @@ namespace UnityEngine
 			return OverlapAll(area, layerMask);
 		}
 
-		public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
+		public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask)
 		{
 			Shape circle = new Shape();
 			circle.center = point;
@@ -77,7 +89,7 @@ namespace UnityEngine
 					body.m_force = Vector2.zero;
 					continue;
 				}
-				body.velocity += (gravity * body.gravityScale + body.m_force / body.mass) * dt;
+				body.velocity += (s_gravity * body.gravityScale + body.m_force) * dt;
 				body.m_force = Vector2.zero;
 				Transform t = body.transform;
 				t.position += (Vector3)(body.velocity * dt);
@@ -107,6 +119,8 @@ namespace UnityEngine
 						continue;
 					if (ra != null && ra == rb)
 						continue;
+					if (s_ignoredLayers.Contains(LayerPair(a.gameObject.layer, b.gameObject.layer)))
+						continue;
 					bool trigger = a.isTrigger || b.isTrigger;
 					if (!trigger && !IsDynamic(ra) && !IsDynamic(rb))
 						continue;
@@ -135,8 +149,8 @@ namespace UnityEngine
 					Resolve(ra, rb, normal, depth);
 					if (isNew)
 					{
-						Collision2D ca = MakeCollision(a, b, ra, rb, point, normal, va - vb);
-						Collision2D cb = MakeCollision(b, a, rb, ra, point, -normal, vb - va);
+						Collision2D ca = MakeCollision(b, rb, point, normal, va - vb);
+						Collision2D cb = MakeCollision(a, ra, point, -normal, vb - va);
 						messages.Add(() => Send(a, ra, "OnCollisionEnter2D", ca));
 						messages.Add(() => Send(b, rb, "OnCollisionEnter2D", cb));
 					}
@@ -165,11 +179,11 @@ namespace UnityEngine
 			return x < y ? (x << 32) | (uint)y : (y << 32) | (uint)x;
 		}
 
-		// Pushes the dynamic side(s) apart along the normal (which points from b to a) and bounces them.
+		// Pushes the dynamic side(s) apart along the normal (which points from b to a) and bounces them (every body weighs 1).
 		private static void Resolve(Rigidbody2D ra, Rigidbody2D rb, Vector2 normal, float depth)
 		{
-			float invA = IsDynamic(ra) ? 1f / ra.mass : 0f;
-			float invB = IsDynamic(rb) ? 1f / rb.mass : 0f;
+			float invA = IsDynamic(ra) ? 1f : 0f;
+			float invB = IsDynamic(rb) ? 1f : 0f;
 			float sum = invA + invB;
 			if (sum <= 0f)
 				return;
@@ -190,18 +204,14 @@ namespace UnityEngine
 				rb.velocity = vb - normal * (impulse * invB);
 		}
 
-		private static Collision2D MakeCollision(Collider2D self, Collider2D other, Rigidbody2D selfBody, Rigidbody2D otherBody, Vector2 point, Vector2 normal, Vector2 relativeVelocity)
+		private static Collision2D MakeCollision(Collider2D other, Rigidbody2D otherBody, Vector2 point, Vector2 normal, Vector2 relativeVelocity)
 		{
 			ContactPoint2D contact = new ContactPoint2D();
 			contact.point = point;
 			contact.normal = normal;
-			contact.collider = other;
-			contact.otherCollider = self;
 			Collision2D collision = new Collision2D();
 			collision.collider = other;
-			collision.otherCollider = self;
 			collision.rigidbody = otherBody;
-			collision.otherRigidbody = selfBody;
 			collision.contacts = new ContactPoint2D[] { contact };
 			collision.relativeVelocity = relativeVelocity;
 			return collision;

@@ -9,7 +9,6 @@ namespace UnityEngine
 		public float angularVelocity { get; set; }
 		public bool isKinematic { get; set; }
 		public float gravityScale { get; set; } = 1f;
-		public float mass { get; set; } = 1f;
 
 		public Vector2 position
 		{
@@ -17,21 +16,7 @@ namespace UnityEngine
 			set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
 		}
 
-		// A force acts over the next step; an impulse changes the velocity now.
-		public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
-
-		public void AddForce(Vector2 force, ForceMode2D mode)
-		{
-			if (mode == ForceMode2D.Impulse)
-				velocity += force / mass;
-			else
-				m_force += force;
-		}
-	}
-
-	public enum ForceMode2D
-	{
-		Force = 0,
-		Impulse = 1
+		// A force (mass 1) acts over the next step.
+		public void AddForce(Vector2 force) { m_force += force; }
 	}
 }

@@ -30,5 +30,6 @@ namespace UnityEngine.Purchasing
 	public interface IAppleExtensions : IStoreExtension
 	{
 		void RegisterPurchaseDeferredListener(Action<Product> callback);
+		void RestoreTransactions(Action<bool> callback);
 	}
 }

@@ -1,7 +1,8 @@
 // Stand-in for Unity IAP's store: Initialize answers OnInitialized at once with the products the game declared,
 // each priced from the game's own product tables (the "pay"/"iapPay" column of the row with its "iapId").
 // A purchase answers OnPurchaseFailed(UserCancelled): nothing is paid, unless a test sets StandInStore.PayNext;
-// then that one purchase pays and ProcessPurchase gets a Google Play style receipt.
+// then that one purchase pays and ProcessPurchase gets a Google Play style receipt. Restore hands ProcessPurchase
+// again the non-consumables paid since the store initialised, and nothing else.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -68,6 +69,7 @@ namespace UnityEngine.Purchasing
 			IStoreListener m_listener;
 			ProductCollection m_products;
 			int m_transaction;
+			List<Product> m_paid = new List<Product>();
 
 			public StoreController(IStoreListener listener, ProductCollection products)
 			{
@@ -97,6 +99,8 @@ namespace UnityEngine.Purchasing
 				++m_transaction;
 				product.receipt = MakeReceipt(productId, "GPA.standin-" + m_transaction);
 				Debug.Log("[Store] purchase of " + productId + " paid");
+				if (product.definition.type == ProductType.NonConsumable)
+					m_paid.Add(product);
 				if (m_listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Complete)
 					product.receipt = null;
 			}
@@ -113,6 +117,19 @@ namespace UnityEngine.Purchasing
 
 			public void RegisterPurchaseDeferredListener(Action<Product> callback)
 			{
+			}
+
+			public void RestoreTransactions(Action<bool> callback)
+			{
+				Debug.Log("[Store] restore: " + m_paid.Count + " paid product(s)");
+				foreach (Product product in m_paid)
+				{
+					++m_transaction;
+					product.receipt = MakeReceipt(product.definition.storeSpecificId, "GPA.standin-" + m_transaction);
+					if (m_listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Complete)
+						product.receipt = null;
+				}
+				callback(true);
 			}
 
 			// Unity's receipt: Payload holds Google's {"json": purchase data, "signature"}

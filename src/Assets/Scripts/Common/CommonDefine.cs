@@ -55,6 +55,7 @@ public static class CommonDefine
 	public enum ITEMTYPE
 	{
 		FIREBALL = 0,
+		WALLSTOP,
 		COINS,
 		COUNT,
 	}
@@ -252,7 +253,7 @@ public static class CommonDefine
 	#region 아이템
 	//! 벽을 칠 때 아이템이 나올 확률
 	public static float ITEM_RATE = 0.2f;
-	public static float[] ITEM_BRITHRATE = new float[] { 0.7f, 0.3f };
+	public static float[] ITEM_BRITHRATE = new float[] { 0.4f, 0.3f, 0.3f };
 	public static float COINITEM_BRITHRATE = 0.3f;
 	public static float ITEM_PLAY_DELTA_Y = 300.0f;
 	public static float ITEM_POS_X_MIN = -260.0f;

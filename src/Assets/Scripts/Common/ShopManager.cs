@@ -275,6 +275,8 @@ public class ShopManager : MonoSingletonNoCreate<ShopManager>, IStoreListener
 
 	public void RestoreProduct()
 	{
+		if (m_storeExtension != null)
+			m_storeExtension.GetExtension<IAppleExtensions>().RestoreTransactions(OnRestoreProductComplete);
 	}
 
 	private void PurchasedGem(Gem g)

@@ -43,10 +43,17 @@ public class FeverManager : MonoSingletonNoCreate<FeverManager>
 
     void OnJudgmentBall(BallObject ballObject, CommonDefine.JUDGMENT judgment)
     {
+        // A ball sent back up fills the gauge
+        if (judgment == CommonDefine.JUDGMENT.PERFECT || judgment == CommonDefine.JUDGMENT.NORMAL)
+        {
+            AddFeverGauge(m_hitBallGauge);
+        }
     }
 
     void OnDestroyBall(BallObject ballObject)
     {
+        // A lost ball costs the gauge of several sent back
+        AddFeverGauge(-m_hitBallGauge * CommonDefine.FEVER_GAUGE_MISSBALL_FOR_MULTY_HITBALL);
     }
 
     void AddFeverGauge(float add)
