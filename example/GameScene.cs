@@ -27,7 +27,8 @@ public static class GameScene
 		Type[] toggle = { typeof(UIToggle), typeof(BoxCollider) };
 		foreach (var key in new[] { "PanelResult.btnPowerUp", "PanelCollection.btnStart", "PanelCollection.btnShare",
 			"PanelCollection.btnGacha", "PanelPowerUp.btnPowerUp", "PanelInvite.btnInvite", "PanelWinPrize.btnDrawBallGem",
-			"PanelGame.btnBoost" })
+			"PanelGame.btnBoost", "PanelMainmenu.btnGameCenter",
+			"PanelResult.btnVideoShare", "PanelPopupNewRecord.btnVideoShare" })
 		{
 			Host.ExtraComponents[key] = button;
 		}
@@ -36,6 +37,7 @@ public static class GameScene
 		Host.ExtraComponents["PanelMainmenuWeekly.originalSlot"] = new[] { typeof(SlotUserInfo) };
 		Host.ExtraComponents["PanelMainmenuAllTime.originalSlot"] = new[] { typeof(SlotUserInfo) };
 		Host.ExtraComponents["PanelMainmenuBall.originalSlot"] = new[] { typeof(SlotUserCollectionInfo) };
+		Host.ExtraComponents["PanelInvite.originalObject"] = new[] { typeof(PanelInviteSlot) };
 
 		int languages = Enum.GetValues(typeof(CommonDefine.LANGUAGE)).Length - 1;
 		foreach (var field in new[] { "labelLanguage", "goSelected", "btnLanguage" })
@@ -373,8 +375,11 @@ public static class GameScene
 		return string.Join("/", names);
 	}
 
+	static Vector2 s_pressPosition;
+
 	public static void Press(GameObject target, Vector2 position)
 	{
+		s_pressPosition = position;
 		Host.SetTouch(true, position);
 		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		Host.Step();
@@ -384,6 +389,8 @@ public static class GameScene
 	{
 		Host.SetTouch(false, position);
 		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		// A touch let go elsewhere than it began was a drag.
+		if (position != s_pressPosition) target.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
 		Host.Step();
 	}
 
@@ -406,6 +413,13 @@ public static class GameScene
 			Host.Step();
 			return false;
 		}
+		var collider = target.GetComponent<Collider>();
+		if (collider != null && !collider.enabled)
+		{
+			// A disabled button's collider takes no touch.
+			Host.Step();
+			return false;
+		}
 		var position = new Vector2(Screen.width / 2, Screen.height / 2);
 		Press(target, position);
 		Host.SetTouch(false, position);
@@ -415,7 +429,7 @@ public static class GameScene
 		return true;
 	}
 
-	// The screen as text: each active panel and the text of its active labels.
+	// The screen as text: each active panel, the text of its active labels and the art of its textures.
 	public static string Screenshot()
 	{
 		var text = new StringBuilder();
@@ -427,6 +441,11 @@ public static class GameScene
 				if (string.IsNullOrEmpty(label.text)) continue;
 				text.Append(" ").Append(label.name).Append("=\"").Append(label.text.Replace("\n", " ")).Append("\"");
 			}
+			foreach (var texture in panel.GetComponentsInChildren<UITexture>())
+			{
+				if (texture.mainTexture == null || string.IsNullOrEmpty(texture.mainTexture.name)) continue;
+				text.Append(" ").Append(texture.name).Append("=<").Append(texture.mainTexture.name).Append(">");
+			}
 			text.AppendLine();
 		}
 		var game = UnityEngine.Object.FindObjectOfType<PhaseGame>();
@@ -434,11 +453,12 @@ public static class GameScene
 		return text.ToString();
 	}
 
-	// The play as text: the judgment line, the balls (^ going up, v down), the lowest walls (number, hp, height),
+	// The play as text: the judgment line and its band, the balls (^ going up, v down), the lowest walls (number, hp, height),
 	// the items lying, the fever gauge.
 	static string World()
 	{
-		var text = new StringBuilder("[World] line=" + (int)Math.Round(JudgmentLineObject.Instance.PositionY));
+		var line = JudgmentLineObject.Instance;
+		var text = new StringBuilder("[World] line=" + (int)Math.Round(line.PositionY) + "±" + (int)Math.Round(line.NormalDelta));
 		var ready = BallObjectManager.Instance.ReadyBallObject;
 		if (ready != null) text.Append(" ready=" + Point(ready._position));
 		text.Append(" balls=" + string.Join(" ", BallObjectManager.Instance.GetPlayedBallObjects().Select(b => Point(b._position) + (b.IsUpDirection ? "^" : "v"))));

@@ -8,7 +8,8 @@ public static class Program
 	public static void Main()
 	{
 		GameScene.Build();
-		GameScene.Wait(0.1f);
+		UIPopupPanelManager.eventInMainPanel += panel => Console.WriteLine("(" + panel.name + " in)");
+		Host.Step();
 		Console.Write(GameScene.Screenshot());
 
 		string line;

@@ -47,9 +47,10 @@ public class ComponentTests
 	{
 		TestGame.StartToMain();
 		var offline = TestGame.Panel<PanelOffline>();
+		UIPopupPanelManager.CurrentMainPopupPanel.Out(true);
 		foreach (var close in new[] { "Escape", "PanelOffline/btnOk" })
 		{
-			UIPopupPanelManager.PlayPopup(offline);
+			UIPopupPanelManager.Play(offline);
 			GameScene.Wait(1);
 			Assert.True(offline._activeSelf);
 			GameScene.Click(close);
@@ -91,6 +92,8 @@ public class ComponentTests
 		try
 		{
 			settings.SetLowSpec(true);
+			GameScene.Click("PanelMainmenu/btnStart");
+			GameScene.Wait(3);
 			Assert.False(effect.activeSelf);
 		}
 		finally

@@ -24,6 +24,7 @@ public class ResultTests
 			w.WriteLine("> " + c);
 			if (c.StartsWith("coin")) MonoSingletonNoCreate<AccountManager>.Instance.SetCoin(int.Parse(c.Substring(5)));
 			else if (c.StartsWith("ball")) { var a = MonoSingletonNoCreate<AccountManager>.Instance; a.UpdateMyBall(new System.Collections.Generic.List<int>(a.BallList) { int.Parse(c.Substring(5)) }, a.CurrentBallId); }
+			else if (c.StartsWith("save")) { var p = c.Split(' '); Singleton<SaveData>.Instance.SaveInt((SaveData.SaveType)System.Enum.Parse(typeof(SaveData.SaveType), p[1]), int.Parse(p[2])); }
 			else if (c.StartsWith("wait")) GameScene.Wait(float.Parse(c.Substring(5)));
 			else GameScene.Click(c.Substring(6));
 			w.Write(GameScene.Screenshot());

@@ -8,7 +8,8 @@
 //   action.php    coins, gems, boosts, balls, power-up, reward and game results on the kept account
 //   validate_play_purchase.php  refuses, unless a test sets AcceptPurchase
 // Friends from the setting BOUNCINGBALL_FRIENDS ("id:name:score;...") who have a score are known users with
-// that score this week.
+// that score this week, and a new user's friends. The setting BOUNCINGBALL_LAST_WEEK ("id:score;...") holds last
+// week's scores the server kept (the local player's id is 100000); a last week's ranking needs a friend in it.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -42,6 +43,8 @@ public class GameServerStandIn
 
 	string m_url;
 	Dictionary<string, User> m_users = new Dictionary<string, User>();
+	Dictionary<string, int> m_lastWeekScores = new Dictionary<string, int>();
+	List<string> m_friendIds = new List<string>();
 
 	public static void Register()
 	{
@@ -53,6 +56,15 @@ public class GameServerStandIn
 	GameServerStandIn(string url)
 	{
 		m_url = url;
+
+		string lastWeek = Environment.GetEnvironmentVariable("BOUNCINGBALL_LAST_WEEK");
+		foreach (string entry in (lastWeek ?? string.Empty).Split(';'))
+		{
+			string[] parts = entry.Split(':');
+			int score;
+			if (parts.Length == 2 && int.TryParse(parts[1], out score))
+				m_lastWeekScores[parts[0]] = score;
+		}
 
 		string setting = Environment.GetEnvironmentVariable("BOUNCINGBALL_FRIENDS");
 		if (string.IsNullOrEmpty(setting))
@@ -66,7 +78,19 @@ public class GameServerStandIn
 				continue;
 
 			m_users[parts[0]] = new User() { id = parts[0], bestScore = score, weeklyScore = score, weekStart = WeekStart() };
+			SetLastWeek(m_users[parts[0]]);
+			m_friendIds.Add(parts[0]);
 		}
+	}
+
+	void SetLastWeek(User user)
+	{
+		int score;
+		if (!m_lastWeekScores.TryGetValue(user.id, out score))
+			return;
+
+		user.lastWeekStart = WeekStart().AddDays(-7);
+		user.lastWeekScore = score;
 	}
 
 	WWWResponse Answer(WWWRequest request)
@@ -130,6 +154,8 @@ public class GameServerStandIn
 				foreach (object ball in balls)
 					user.balls.Add(Convert.ToInt32(ball));
 			}
+			SetLastWeek(user);
+			user.friends.AddRange(m_friendIds);
 			m_users[id] = user;
 		}
 		user.session = Guid.NewGuid().ToString("N");
@@ -282,6 +308,8 @@ public class GameServerStandIn
 			if (friend.lastWeekScore > user.lastWeekScore)
 				++rank;
 		}
+		if (friendCount == 0)
+			rank = -1;
 	}
 
 	static int RewardCoin(int rank) { return rank == -1 ? 0 : rank == 1 ? 300 : rank == 2 ? 200 : rank == 3 ? 100 : 50; }

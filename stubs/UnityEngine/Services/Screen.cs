@@ -1,4 +1,4 @@
-// Stand-in for Unity's Screen, QualitySettings and SystemInfo: a 720x1280 portrait phone.
+// Stand-in for Unity's Screen, QualitySettings and SystemInfo: a 720x1280 portrait phone with an Adreno 330 GPU.
 namespace UnityEngine
 {
 	public static class Screen
@@ -22,6 +22,6 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		public static string graphicsDeviceName { get { return "Stand-in Graphics"; } }
+		public static string graphicsDeviceName { get { return "Adreno (TM) 330"; } }
 	}
 }
