@@ -113,6 +113,9 @@ public static class GameScene
 			SceneComponents(UIRootObject.transform);
 			InGame();
 		});
+		// The video-coin button carries its label.
+		var result = UIRootObject.transform.Find("PanelResult");
+		result.Find("labelEarnCoin").SetParent(result.Find("btnEarnCoin"), false);
 	}
 
 	// The main menu's pages scroll in one view that centres on a page.
@@ -258,8 +261,7 @@ public static class GameScene
 			Box(Child(null, "BackGroundEdge", 0), new Vector2(side * (halfWidth + ball), 0), new Vector2(ball * 2, halfHeight * 4), false).AddComponent<BackGroundEdge>();
 		}
 		Box(Child(null, "DeadLine", 0), new Vector2(0, -halfHeight - ball), new Vector2(halfWidth * 4, ball * 2), true).tag = CommonDefine.TAG_DEADLINE;
-		var line = Child(null, "JudgmentLineObject", -halfHeight + ball * 4);
-		line.gameObject.AddComponent<JudgmentLineObject>();
+		Child(null, "JudgmentLineObject", -halfHeight + ball * 4).gameObject.AddComponent<JudgmentLineObject>();
 
 		var walls = new GameObject("WallObjectManager").AddComponent<WallObjectManager>();
 		float wallHeight = (float)Field(walls, "wallHeight").GetValue(walls), lastWallHeight = (float)Field(walls, "lastWallHeight").GetValue(walls);
@@ -313,7 +315,8 @@ public static class GameScene
 		var glue = Child(effects.transform, "glueEffectObject", 0);
 		glue.gameObject.SetActive(false);
 		Set(effects, "glueEffectObject", glue.gameObject.AddComponent<GlueEffectObject>());
-		Box(glue, new Vector2(0, wallHeight / 2), new Vector2(CommonDefine.MAP_WIDTH, wallHeight), true);
+		// The glue hangs a ball size below its wall: the ball meets it first.
+		Box(glue, new Vector2(0, (wallHeight - ball) / 2), new Vector2(CommonDefine.MAP_WIDTH, wallHeight + ball), true);
 	}
 
 	static FieldInfo Field(object target, string field)
@@ -381,17 +384,18 @@ public static class GameScene
 	{
 		s_pressPosition = position;
 		Host.SetTouch(true, position);
-		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		Host.Step();
+		// NGUI's camera sends the touch within the frame that reads it.
+		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 	}
 
 	public static void Release(GameObject target, Vector2 position)
 	{
 		Host.SetTouch(false, position);
+		Host.Step();
 		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		// A touch let go elsewhere than it began was a drag.
 		if (position != s_pressPosition) target.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
-		Host.Step();
 	}
 
 	// The player's tap: press, release and click, as NGUI's camera sends them; an IMGUI button by its caption; "Escape" the back button.
@@ -454,7 +458,7 @@ public static class GameScene
 	}
 
 	// The play as text: the judgment line and its band, the balls (^ going up, v down), the lowest walls (number, hp, height),
-	// the items lying, the fever gauge.
+	// the items lying, the judgments so far, the fever gauge.
 	static string World()
 	{
 		var line = JudgmentLineObject.Instance;
@@ -471,7 +475,9 @@ public static class GameScene
 		{
 			text.Append(item.GetType().Name + Point(item._position) + " ");
 		}
-		text.Append("fever=" + FeverManager.Instance.FeverGauge.ToString("0.00") + (FeverManager.Instance.IsFeverMode ? " FEVER" : ""));
+		var game = PhaseGame.Instance;
+		text.Append("perfect=" + game.JudgmentPerfectCount + " normal=" + game.JudgmentNormalCount + " miss=" + game.JudgmentMissCount);
+		text.Append(" fever=" + FeverManager.Instance.FeverGauge.ToString("0.00") + (FeverManager.Instance.IsFeverMode ? " FEVER" : ""));
 		return text.ToString();
 	}
 

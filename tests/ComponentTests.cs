@@ -129,6 +129,18 @@ public class ComponentTests
 	}
 
 	[Fact]
+	public void TestPlatformManagerLoginButtonSignsThePlayerIn()
+	{
+		TestGame.StartToMain();
+		var platform = MonoSingletonNoCreate<PlatformManager>.Instance;
+		Assert.False(platform.IsLogin);
+		new GameObject("TestPlatformManager").AddComponent<TestPlatformManager>();
+		GameScene.Click("Login");
+		GameScene.Wait(2);
+		Assert.True(platform.IsLogin);
+	}
+
+	[Fact]
 	public void ScaleAndAlphaFollowTheDistance()
 	{
 		TestGame.CleanData();

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -58,7 +59,7 @@ public class ShopTests
 			CommonDefine.RESULT_COINMENU_RATE = rate;
 		}
 		Assert.True(TestGame.Panel<PanelResult>()._activeSelf);
-		int ballId = (int)typeof(PanelResult).GetField("m_saleBallId", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TestGame.Panel<PanelResult>());
+		int ballId = (int)typeof(PanelResult).GetField("m_saleBallId", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(TestGame.Panel<PanelResult>());
 		Assert.False(Account.IsMyBall(ballId));
 		return ballId;
 	}
@@ -159,7 +160,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void RestoreCreditsAPaidBallTheServerRefusedAndNothingUnpaid()
+	public void RestoreCreditsAPaidBallTheServerRefusedAtPurchase()
 	{
 		int ballId = ToResultWithSaleBall();
 		BuyFromStore("btnSaleBall", true, false);

@@ -7,9 +7,7 @@ using UnityEngine;
 public class UIScrollView : MonoBehaviour
 {
 	private UIPanel m_panel;
-	private bool m_isPressed;
-	private bool m_isDragging;
-	private Vector3 m_lastTouch;
+	private Vector3 m_pressTouch;
 
 	public UIPanel panel
 	{
@@ -37,23 +35,13 @@ public class UIScrollView : MonoBehaviour
 
 	void OnPress(bool isPressed)
 	{
-		m_isPressed = isPressed;
-	}
-
-	void Update()
-	{
-		if (!m_isDragging)
+		if (isPressed)
 		{
-			m_isDragging = m_isPressed;
-			m_lastTouch = Input.mousePosition;
+			m_pressTouch = Input.mousePosition;
 			return;
 		}
 
-		MoveRelative(Input.mousePosition - m_lastTouch);
-		m_lastTouch = Input.mousePosition;
-		if (m_isPressed) return;
-
-		m_isDragging = false;
+		MoveRelative(Input.mousePosition - m_pressTouch);
 		UICenterOnChild center = GetComponentInChildren<UICenterOnChild>();
 		if (center != null) center.Recenter();
 	}
