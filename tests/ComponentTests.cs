@@ -18,15 +18,6 @@ public class ComponentTests
 		return component;
 	}
 
-	static string Printed(Action action)
-	{
-		var old = Console.Out;
-		var text = new StringWriter();
-		Console.SetOut(text);
-		try { action(); }
-		finally { Console.SetOut(old); }
-		return text.ToString();
-	}
 
 	[Fact]
 	public void BackButtonClosesTheFocusedPanelThenQuitsFromTheMainMenu()
@@ -36,10 +27,10 @@ public class ComponentTests
 		var shop = TestGame.Panel<PanelShop>();
 		Assert.True(shop._activeSelf);
 
-		Assert.DoesNotContain("Application.Quit", Printed(() => GameScene.Click("Escape")));
+		Assert.DoesNotContain("Application.Quit", TestGame.Printed(() => GameScene.Click("Escape")));
 		GameScene.Wait(1);
 		Assert.False(shop._activeSelf);
-		Assert.Contains("Application.Quit", Printed(() => GameScene.Click("Escape")));
+		Assert.Contains("Application.Quit", TestGame.Printed(() => GameScene.Click("Escape")));
 	}
 
 	[Fact]

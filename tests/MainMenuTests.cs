@@ -38,15 +38,6 @@ public class MainMenuTests : IDisposable
 		return string.Join(" ", TestGame.Panel<T>().GetComponentsInChildren<UILabel>().Select(l => l.text));
 	}
 
-	static string Printed(Action play)
-	{
-		TextWriter console = Console.Out;
-		StringWriter printed = new StringWriter();
-		Console.SetOut(printed);
-		try { play(); }
-		finally { Console.SetOut(console); }
-		return printed.ToString();
-	}
 
 	// A swipe on a scroll view: its content follows the touch, then centres on the nearest slot.
 	static void Swipe(string view, float fromX, float toX)
@@ -235,7 +226,7 @@ public class MainMenuTests : IDisposable
 		Assert.True(Active<PanelInvite>());
 		Assert.Contains("Carol", Labels<PanelInvite>());
 
-		string printed = Printed(() => GameScene.Click("PanelInvite/btnInvite"));
+		string printed = TestGame.Printed(() => GameScene.Click("PanelInvite/btnInvite"));
 		Assert.Contains("300001", printed);
 		Assert.False(Active<PanelInvite>());
 		Assert.False(Account.IsShowInvite);
@@ -246,7 +237,7 @@ public class MainMenuTests : IDisposable
 	{
 		StartWith(null);
 		Assert.True(GameScene.Find("btnGameCenter").GetComponent<UIButton>().isEnabled);
-		Assert.Contains("leaderboard", Printed(() => GameScene.Click("btnGameCenter")));
+		Assert.Contains("leaderboard", TestGame.Printed(() => GameScene.Click("btnGameCenter")));
 	}
 
 	[Fact]
@@ -254,7 +245,7 @@ public class MainMenuTests : IDisposable
 	{
 		StartWith(null);
 		GameScene.Click("PanelMainmenu/btnCollectionBall");
-		string printed = Printed(() =>
+		string printed = TestGame.Printed(() =>
 		{
 			GameScene.Click("PanelCollection/btnShare");
 			GameScene.Wait(1);

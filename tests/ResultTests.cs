@@ -30,15 +30,6 @@ public class ResultTests
 		Assert.True(TestGame.Panel<PanelResult>()._activeSelf);
 	}
 
-	static string Printed(Action action)
-	{
-		var old = Console.Out;
-		var text = new StringWriter();
-		Console.SetOut(text);
-		try { action(); }
-		finally { Console.SetOut(old); }
-		return text.ToString();
-	}
 
 	static int Phase { get { return MonoSingletonNoCreate<PhaseManager>.Instance.CurrentPhase; } }
 
@@ -150,7 +141,7 @@ public class ResultTests
 	public void VideoCoinsArePaidOnceAndTheButtonHidesUntilTheWaitHasPassed()
 	{
 		ToResult();
-		Assert.Contains("shown to the end", Printed(() => GameScene.Click("PanelResult/btnEarnCoin")));
+		Assert.Contains("shown to the end", TestGame.Printed(() => GameScene.Click("PanelResult/btnEarnCoin")));
 		GameScene.Wait(1);
 		Assert.Equal(300 + CommonDefine.COIN_EARN_VIDEO_AD, Save.LoadInt(SaveData.SaveType.Coin));
 		Assert.False(GameScene.Find("PanelResult/btnEarnCoin"));
@@ -173,7 +164,7 @@ public class ResultTests
 			Assert.Contains("Having fun?", GameScene.Screenshot());
 			GameScene.Click("PanelMessage/" + answer);
 			GameScene.Wait(1);
-			Assert.Contains("Application.OpenURL: " + url, Printed(() => GameScene.Click("PanelMessage/btnOk")));
+			Assert.Contains("Application.OpenURL: " + url, TestGame.Printed(() => GameScene.Click("PanelMessage/btnOk")));
 			Assert.Equal(answer == "btnOk", Save.LoadBool(SaveData.SaveType.Rated, false));
 			Assert.Equal(10 + CommonDefine.RATE_YES_PLAY_COUNT, Save.LoadInt(SaveData.SaveType.NextRateShowPlayCount));
 		}
@@ -234,11 +225,11 @@ public class ResultTests
 	public void ResultSharesTheGameOverShotWithTheLogoAndReplaysTheRecording()
 	{
 		PlayGameToTheEnd(1f / 60f);
-		string printed = Printed(() => GameScene.Click("PanelResult/btnShare"));
+		string printed = TestGame.Printed(() => GameScene.Click("PanelResult/btnShare"));
 		string path = printed.Substring(printed.IndexOf("would share ") + 12).Split(':')[0];
 		Assert.StartsWith(Application.temporaryCachePath, path);
 		Assert.Equal(0x89, File.ReadAllBytes(path)[0]);
-		Assert.Contains("would play the last recording", Printed(() => GameScene.Click("PanelResult/btnVideoShare")));
+		Assert.Contains("would play the last recording", TestGame.Printed(() => GameScene.Click("PanelResult/btnVideoShare")));
 	}
 
 	[Fact]
@@ -283,7 +274,7 @@ public class ResultTests
 			GameScene.Click("PanelLanguage/btnBack");
 			Assert.Contains("labelLanguage=\"한국어\"", GameScene.Screenshot());
 			GameScene.Click("PanelSettings/btnCredit");
-			Assert.Contains(CommonDefine.FEEDBACK_URL, Printed(() => GameScene.Click("PanelCredits/btnFeedback")));
+			Assert.Contains(CommonDefine.FEEDBACK_URL, TestGame.Printed(() => GameScene.Click("PanelCredits/btnFeedback")));
 			GameScene.Click("PanelCredits/btnBack");
 
 			GameScene.Click("Escape");

@@ -28,4 +28,15 @@ public static class TestGame
 	{
 		return MonoSingletonNoCreate<PopupUI>.Instance.GetPanel<T>();
 	}
+
+	// What the game printed while it played.
+	public static string Printed(Action play)
+	{
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		try { play(); }
+		finally { Console.SetOut(console); }
+		return printed.ToString();
+	}
 }

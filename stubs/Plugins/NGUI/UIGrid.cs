@@ -19,13 +19,7 @@ public class UIGrid : MonoBehaviour
 
 	public void Reposition()
 	{
-		List<Transform> children = new List<Transform>();
-		for (int i = 0; i < transform.childCount; ++i)
-		{
-			Transform child = transform.GetChild(i);
-			if (hideInactive && !child.gameObject.activeSelf) continue;
-			children.Add(child);
-		}
+		List<Transform> children = NGUITools.GetChildList(transform, hideInactive);
 
 		int x = 0;
 		int y = 0;

@@ -11,13 +11,7 @@ public class UITable : MonoBehaviour
 
 	public void Reposition()
 	{
-		List<Transform> children = new List<Transform>();
-		for (int i = 0; i < transform.childCount; ++i)
-		{
-			Transform child = transform.GetChild(i);
-			if (hideInactive && !child.gameObject.activeSelf) continue;
-			children.Add(child);
-		}
+		List<Transform> children = NGUITools.GetChildList(transform, hideInactive);
 
 		float x = 0f;
 		float y = 0f;
