@@ -101,6 +101,9 @@ public static class GameScene
 				panel.AddComponent<UIPanel>();
 				panel.AddComponent(type);
 			}
+			// The perfect sign goes out by itself once its animation has played.
+			typeof(UIPopupPanel).GetField("isAutomaticallyOut", BindingFlags.Instance | BindingFlags.NonPublic)
+				.SetValue(UIRootObject.GetComponentInChildren<PanelPerfect>(true), true);
 			PanelMainmenuScrollView(UIRootObject.GetComponentInChildren<PanelMainmenu>(true));
 			ShopSlots(UIRootObject.GetComponentInChildren<PanelShop>(true));
 			PanelCollectionScrollViews(UIRootObject.GetComponentInChildren<PanelCollection>(true));

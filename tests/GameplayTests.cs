@@ -95,13 +95,15 @@ public class GameplayTests
 		Tap();
 		Assert.True(WaitUntil(() => Falling(Line.PerfectDelta)));
 		var ball = Ball;
+		bool perfectShown = false;
+		TestGame.Panel<PanelPerfect>().eventIn += () => perfectShown = true;
 		Tap();
 		Assert.Equal(1, Game.JudgmentPerfectCount);
 		Assert.True(ball.IsUpDirection);
 		Assert.Equal(1, ball.CurrentDamage);
 		GameScene.Wait(CommonDefine.BALL_DIVIDE_DELAY + 0.1f);
 		Assert.Equal(2, Balls.BallCount);
-		Assert.True(Panel<PanelPerfect>());
+		Assert.True(perfectShown);
 
 		Assert.True(WaitUntil(() => Falling(Line.NormalDelta) && !Falling(Line.PerfectDelta)));
 		Tap();
