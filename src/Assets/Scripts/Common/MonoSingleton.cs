@@ -3,40 +3,18 @@ using UnityEngine;
 ///
 /// Mono Singleton (creates its object when the scene has none)
 ///
-public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T>
+public abstract class MonoSingleton<T> : MonoSingletonNoCreate<T> where T : MonoSingleton<T>
 {
 	// Singleton
-	private static T _instance;
-	public static T Instance
+	public static new T Instance
 	{
 		get
 		{
-			// Search
-			if (_instance == null)
-				_instance = FindObjectOfType(typeof(T)) as T;
-
 			// Create
-			if (_instance == null)
-				_instance = new GameObject(typeof(T).Name).AddComponent<T>();
+			if (MonoSingletonNoCreate<T>.Instance == null)
+				new GameObject(typeof(T).Name).AddComponent<T>();
 
-			return _instance;
+			return MonoSingletonNoCreate<T>.Instance;
 		}
 	}
-
-	private void Awake()
-	{
-		// Assigned Instance
-		if (_instance == null || _instance == this)
-		{
-			_instance = this as T;
-			OnAwake();
-		}
-		else if (_instance != this)
-		{
-			Destroy(gameObject);
-			return;
-		}
-	}
-
-	protected virtual void OnAwake() { }
 }
