@@ -75,6 +75,10 @@ public static class GameScene
 		// A label a ball grade.
 		Host.ArrayLengths["PanelRequiredBall.labelMyBallCounts"] = 3;
 		Host.ArrayLengths["PanelRequiredBall.labelBallToLevelCount"] = 3;
+		// The clips: a panel's in and out, and the power-up, which outlasts the 1.5 s that PanelPowerUp waits.
+		Host.ClipLengths["PanelIn"] = 0.3f;
+		Host.ClipLengths["PanelOut"] = 0.3f;
+		Host.ClipLengths["PowerUp"] = 2f;
 	}
 
 	// A fresh scene: the managers, and a UIRoot with its camera and every popup panel named by its class.
@@ -99,11 +103,16 @@ public static class GameScene
 				var panel = new GameObject(type.Name);
 				panel.transform.SetParent(UIRootObject.transform, false);
 				panel.AddComponent<UIPanel>();
-				panel.AddComponent(type);
+				// Each panel comes in and goes out by its clips, but for two that have none: the logo, which asks to go out
+				// each frame once its own clip ends, and the power-up, whose own OnAniFinish would stop the wait for its out clip.
+				var popup = panel.AddComponent(type);
+				if (type == typeof(PanelLogoPM) || type == typeof(PanelPowerUp)) continue;
+				PopupField("animationObject").SetValue(popup, panel.AddComponent<Animation>());
+				PopupField("inAnimationName").SetValue(popup, "PanelIn");
+				PopupField("outAnimationName").SetValue(popup, "PanelOut");
 			}
 			// The perfect sign goes out by itself once its animation has played.
-			typeof(UIPopupPanel).GetField("isAutomaticallyOut", BindingFlags.Instance | BindingFlags.NonPublic)
-				.SetValue(UIRootObject.GetComponentInChildren<PanelPerfect>(true), true);
+			PopupField("isAutomaticallyOut").SetValue(UIRootObject.GetComponentInChildren<PanelPerfect>(true), true);
 			PanelMainmenuScrollView(UIRootObject.GetComponentInChildren<PanelMainmenu>(true));
 			ShopSlots(UIRootObject.GetComponentInChildren<PanelShop>(true));
 			PanelCollectionScrollViews(UIRootObject.GetComponentInChildren<PanelCollection>(true));
@@ -222,9 +231,10 @@ public static class GameScene
 		GameObject.Find("PhaseGame").AddComponent<AvgFpsChecker>();
 	}
 
-	// The power-up's judgment-line pieces: one a level of a group of five (BallPower rows change texture every five levels).
+	// The power-up's clip, and its judgment-line pieces: one a level of a group of five (BallPower rows change texture every five levels).
 	static void PanelPowerUpCenters(PanelPowerUp panel)
 	{
+		Set(panel, "animPowerUpName", "PowerUp");
 		var centers = new PanelPowerUp.Center[5];
 		for (int i = 0; i <= centers.Length; i++)
 		{
@@ -320,6 +330,11 @@ public static class GameScene
 		Set(effects, "glueEffectObject", glue.gameObject.AddComponent<GlueEffectObject>());
 		// The glue hangs a ball size below its wall: the ball meets it first.
 		Box(glue, new Vector2(0, (wallHeight - ball) / 2), new Vector2(CommonDefine.MAP_WIDTH, wallHeight + ball), true);
+	}
+
+	static FieldInfo PopupField(string field)
+	{
+		return typeof(UIPopupPanel).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
 	}
 
 	static FieldInfo Field(object target, string field)

@@ -26,10 +26,18 @@ public class ComponentTests
 		GameScene.Click("PanelCoins/btnAdd");
 		var shop = TestGame.Panel<PanelShop>();
 		Assert.True(shop._activeSelf);
+		GameScene.Wait(0.5f);
 
 		Assert.DoesNotContain("Application.Quit", TestGame.Printed(() => GameScene.Click("Escape")));
 		GameScene.Wait(1);
 		Assert.False(shop._activeSelf);
+
+		// Back from the collection returns to the menu only; the menu's own clip plays meanwhile.
+		GameScene.Click("PanelMainmenu/btnCollectionBall");
+		GameScene.Wait(0.5f);
+		Assert.DoesNotContain("Application.Quit", TestGame.Printed(() => GameScene.Click("Escape")));
+		Assert.Equal(TestGame.Panel<PanelMainmenu>(), UIPopupPanelManager.CurrentMainPopupPanel);
+		GameScene.Wait(0.5f);
 		Assert.Contains("Application.Quit", TestGame.Printed(() => GameScene.Click("Escape")));
 	}
 

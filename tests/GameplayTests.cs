@@ -214,7 +214,7 @@ public class GameplayTests
 		GameScene.Wait(1);
 		Assert.Equal(at, Ball._position);
 		GameScene.Click("PanelCountdown/btnStart");
-		GameScene.Wait(0.1f);
+		GameScene.Wait(0.5f);
 		Assert.False(Game.IsPause);
 		Assert.NotEqual(at, Ball._position);
 	}
@@ -299,6 +299,7 @@ public class GameplayTests
 			Assert.Equal(type, tutorial.CurrentType);
 			Assert.True(Game.IsPause);
 			GameScene.Click("btnNext");
+			GameScene.Wait(0.5f);
 		};
 		next(PanelTutorial.Type.InitGame);
 		next(PanelTutorial.Type.FirstJudgment);

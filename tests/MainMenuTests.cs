@@ -228,6 +228,7 @@ public class MainMenuTests : IDisposable
 
 		string printed = TestGame.Printed(() => GameScene.Click("PanelInvite/btnInvite"));
 		Assert.Contains("300001", printed);
+		GameScene.Wait(0.5f);
 		Assert.False(Active<PanelInvite>());
 		Assert.False(Account.IsShowInvite);
 	}

@@ -40,6 +40,7 @@ public class ResultTests
 		Assert.True(TestGame.Panel<PanelPopupNewRecord>()._activeSelf);
 		Assert.False(TestGame.Panel<PanelResult>()._activeSelf);
 		GameScene.Click("PanelPopupNewRecord/btnOk");
+		GameScene.Wait(0.5f);
 		Assert.Contains("labelScore=\"12\" labelHighScore=\"Best 12\"", GameScene.Screenshot());
 		GameScene.Click("PanelResult/btnNext");
 		GameScene.Wait(1);
@@ -57,15 +58,21 @@ public class ResultTests
 	{
 		ToResult((SaveData.SaveType.BallList_New, "[101,104]"));
 		GameScene.Click("PanelResult/btnPowerUp");
+		GameScene.Wait(1);
 		Assert.True(TestGame.Panel<PanelPowerUp>()._activeSelf);
 		Assert.True(TestGame.Panel<PanelCoins>()._activeSelf);
 		GameScene.Click("PanelPowerUp/btnPowerUp");
-		GameScene.Wait(2);
+		GameScene.Wait(2.5f);
+		Assert.Contains("labelLevel=\"Lv.2\" labelPowerUpCoin=\"200\"", GameScene.Screenshot());
 		GameScene.Click("PanelPowerUp/btnPowerUp");
+		GameScene.Wait(2.5f);
 		Assert.Equal(300 - 100 - 200, Save.LoadInt(SaveData.SaveType.Coin));
 		Assert.Equal(3, Save.LoadInt(SaveData.SaveType.BallUpgradeLevel));
+		Assert.Contains("labelLevel=\"Lv.3\"", GameScene.Screenshot());
+		Assert.False(GameScene.Click("PanelPowerUp/btnPowerUp"));
 
 		GameScene.Click("PanelPowerUp/btnBack");
+		GameScene.Wait(0.5f);
 		Assert.Contains("labelPowerUpLevel=\"Lv.3\"", GameScene.Screenshot());
 		Assert.False(GameScene.Click("PanelResult/btnPowerUp"));
 		GameScene.Click("PanelResult/btnPowerUpLocked");
@@ -77,6 +84,7 @@ public class ResultTests
 	{
 		ToResult((SaveData.SaveType.BallList_New, "[101,104]"), (SaveData.SaveType.Coin, "99"));
 		GameScene.Click("PanelResult/btnPowerUp");
+		GameScene.Wait(0.5f);
 		GameScene.Click("PanelPowerUp/btnPowerUp");
 		Assert.True(TestGame.Panel<PanelShop>()._activeSelf);
 		Assert.Equal(1, Account.BallUpgradeLevel);
@@ -104,6 +112,7 @@ public class ResultTests
 	{
 		ToResult((SaveData.SaveType.Coin, "600"));
 		GameScene.Click("PanelResult/btnWinAPrize");
+		GameScene.Wait(0.5f);
 		Assert.True(TestGame.Panel<PanelWinPrize>()._activeSelf);
 		int drawn = -1;
 		Account.eventDrawBall += (id, isNew) => drawn = id;
@@ -270,12 +279,16 @@ public class ResultTests
 			Assert.Equal(CommonDefine.FIXED_UPDATE_DELTA_TIME, Time.fixedDeltaTime);
 
 			GameScene.Click("PanelSettings/btnLanguage");
+			GameScene.Wait(0.5f);
 			GameScene.Click("PanelLanguage/btnLanguage" + (int)CommonDefine.LANGUAGE.Korean);
 			GameScene.Click("PanelLanguage/btnBack");
+			GameScene.Wait(0.5f);
 			Assert.Contains("labelLanguage=\"한국어\"", GameScene.Screenshot());
 			GameScene.Click("PanelSettings/btnCredit");
+			GameScene.Wait(0.5f);
 			Assert.Contains(CommonDefine.FEEDBACK_URL, TestGame.Printed(() => GameScene.Click("PanelCredits/btnFeedback")));
 			GameScene.Click("PanelCredits/btnBack");
+			GameScene.Wait(1);
 
 			GameScene.Click("Escape");
 			GameScene.Wait(1);

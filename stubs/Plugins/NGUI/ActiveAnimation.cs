@@ -1,7 +1,7 @@
-// Stand-in for NGUI's ActiveAnimation: plays a clip of an Animation or Animator and reports when it
-// ends. The engine's animations finish at once, so a clip ends at this component's next Update:
-// then the event receiver gets the 'callWhenFinished' message, and the object is disabled when
-// the disable condition matches the direction played.
+// Stand-in for NGUI's ActiveAnimation: plays a clip of an Animation or Animator in real time (so it plays while
+// the game is paused) and reports when it ends, at the first Update that finds it over (the next Update for a
+// placeholder clip): then the event receiver gets the 'callWhenFinished' message, and the object is disabled
+// when the disable condition matches the direction played.
 using AnimationOrTween;
 using UnityEngine;
 
@@ -47,6 +47,15 @@ public class ActiveAnimation : MonoBehaviour
 			return;
 		}
 
+		if (IsClipPlaying())
+		{
+			// The engine moves the clip on in game time; what the time scale held back is added here.
+			float held = Time.unscaledDeltaTime - Time.deltaTime;
+			if (m_animation != null) m_animation[m_clipName].time += m_animation[m_clipName].speed * held;
+			if (m_animator != null) m_animator.Update(held);
+			return;
+		}
+
 		m_isPlaying = false;
 		enabled = false;
 
@@ -59,6 +68,12 @@ public class ActiveAnimation : MonoBehaviour
 		{
 			gameObject.SetActive(false);
 		}
+	}
+
+	private bool IsClipPlaying()
+	{
+		if (m_animation != null) return m_animation.IsPlaying(m_clipName);
+		return m_animator != null && m_animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f;
 	}
 
 	private void Play(Direction direction, DisableCondition disableCondition)

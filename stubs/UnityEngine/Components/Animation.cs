@@ -1,4 +1,5 @@
-// Stand-in for Unity's Animation: states by name; nothing is sampled, and a clip of a placeholder (length 0) finishes at once.
+// Stand-in for Unity's Animation: states by name that the engine moves on in game time; nothing is sampled, and a
+// clip of a placeholder (length 0) finishes at once.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -70,7 +71,16 @@ namespace UnityEngine
 					s.enabled = false;
 			state.enabled = true;
 			state.time = state.speed >= 0f ? 0f : state.length;
+			Runtime.Animated(this);
 			return true;
+		}
+
+		// The engine's step: each playing state moves on.
+		internal void Advance(float deltaTime)
+		{
+			foreach (AnimationState s in m_states.Values)
+				if (s.enabled)
+					s.time += s.speed * deltaTime;
 		}
 
 		public void Stop()

@@ -1,31 +1,30 @@
-// Stand-in for Unity's Animator: keeps the state last played; a state finishes at once.
+// Stand-in for Unity's Animator: plays one state at a time, as long as the scene's clip of that name
+// (Host.ClipLengths; a placeholder state finishes at once). The engine moves it on in game time.
 namespace UnityEngine
 {
 	public class Animator : Behaviour
 	{
+		private float m_time;
+		private float m_length;
+
 		public float speed { get; set; } = 1f;
-		public AnimatorUpdateMode updateMode { get; set; }
 
-		// No states run here: playing, stopping and updating change nothing to sample.
-		public void Play(string stateName) { }
+		public void Play(string stateName)
+		{
+			m_time = 0f;
+			Host.ClipLengths.TryGetValue(stateName ?? "", out m_length);
+			Runtime.Animated(this);
+		}
 
-		public void Stop() { }
+		public void Stop() { m_time = m_length; }
 
-		public void Update(float deltaTime) { }
+		public void Update(float deltaTime) { m_time += speed * deltaTime; }
 
-		// The current state has always reached its end.
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			AnimatorStateInfo info = new AnimatorStateInfo();
-			info.normalizedTime = 1f;
+			info.normalizedTime = m_length > 0f ? m_time / m_length : 1f;
 			return info;
 		}
-	}
-
-	public enum AnimatorUpdateMode
-	{
-		Normal = 0,
-		AnimatePhysics = 1,
-		UnscaledTime = 2
 	}
 }

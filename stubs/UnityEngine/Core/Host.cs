@@ -15,6 +15,8 @@ namespace UnityEngine
 		// serialized array (elements are children named field0, field1...), and more components on a field's object.
 		public static readonly Dictionary<string, int> ArrayLengths = new Dictionary<string, int>();
 		public static readonly Dictionary<string, Type[]> ExtraComponents = new Dictionary<string, Type[]>();
+		// The length in seconds of each animation clip the saved scene holds, by the clip's name (a clip not named here has none).
+		public static readonly Dictionary<string, float> ClipLengths = new Dictionary<string, float>();
 
 		// Ends the current scene and starts the clocks, input and saved settings afresh.
 		public static void Reset()

@@ -25,6 +25,7 @@ namespace UnityEngine
 		static List<PendingDestroy> s_Destroys = new List<PendingDestroy>();
 		static List<Coroutine> s_Coroutines = new List<Coroutine>();
 		static List<TimedCall> s_Invokes = new List<TimedCall>();
+		static List<Behaviour> s_Animated = new List<Behaviour>();
 
 		// While above zero, new objects wait with Awake/OnEnable until the hold ends (scene building, cloning).
 		public static int s_Hold;
@@ -64,6 +65,7 @@ namespace UnityEngine
 			s_Destroys.Clear();
 			s_Coroutines.Clear();
 			s_Invokes.Clear();
+			s_Animated.Clear();
 			s_Hold = 0;
 		}
 
@@ -290,6 +292,28 @@ namespace UnityEngine
 
 		#endregion
 
+		#region Animation
+
+		// The animations and animators that have played; the engine moves them on after Update.
+		public static void Animated(Behaviour b)
+		{
+			if (!s_Animated.Contains(b)) s_Animated.Add(b);
+		}
+
+		static void Animate()
+		{
+			s_Animated.RemoveAll(b => b.m_Destroyed);
+			foreach (Behaviour b in s_Animated.ToArray())
+			{
+				if (!b.isActiveAndEnabled) continue;
+				Animation animation = b as Animation;
+				if (animation != null) animation.Advance(Time.deltaTime);
+				else ((Animator)b).Update(Time.deltaTime);
+			}
+		}
+
+		#endregion
+
 		#region Frame
 
 		static void Each(string message, bool startFirst)
@@ -330,6 +354,7 @@ namespace UnityEngine
 			Each("Update", true);
 			RunInvokes();
 			Resume(Coroutine.WaitKind.Frame);
+			Animate();
 			Each("LateUpdate", false);
 			Each("OnRenderObject", false);
 			Each("OnGUI", false);
