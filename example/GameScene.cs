@@ -79,6 +79,7 @@ public static class GameScene
 		Host.ClipLengths["PanelIn"] = 0.3f;
 		Host.ClipLengths["PanelOut"] = 0.3f;
 		Host.ClipLengths["PowerUp"] = 2f;
+		Host.ClipLengths["Effect"] = 1f;
 	}
 
 	// A fresh scene: the managers, and a UIRoot with its camera and every popup panel named by its class.
@@ -124,6 +125,18 @@ public static class GameScene
 			PanelPowerUpCenters(UIRootObject.GetComponentInChildren<PanelPowerUp>(true));
 			SceneComponents(UIRootObject.transform);
 			InGame();
+		}, () =>
+		{
+			// The labels print in the language's font, and the panels' buttons, but the play's touch area, report their taps.
+			foreach (var label in UIRootObject.GetComponentsInChildren<UILabel>(true))
+			{
+				label.trueTypeFont = new Font("Default");
+				label.gameObject.AddComponent<UILocalizeFont>();
+			}
+			foreach (var button in UIRootObject.GetComponentsInChildren<Transform>(true).Where(t => t.name.StartsWith("btn") && t.name != "btnTouch"))
+			{
+				button.gameObject.AddComponent<AnalyticsButtonEvent>();
+			}
 		});
 		// The video-coin button carries its label.
 		var result = UIRootObject.transform.Find("PanelResult");
@@ -157,6 +170,8 @@ public static class GameScene
 				Set(slot.AddComponent(type), idField, id);
 			}
 		}
+		// The boost tab shows the boosts owned.
+		Child(panel.transform.Find("objBoostShop"), "boostIcon", 0).gameObject.AddComponent<PanelShopBoostIcon>();
 	}
 
 	// The collection's two scroll views: a column of collections and a row of the centred collection's balls after
@@ -166,6 +181,12 @@ public static class GameScene
 		var collections = ScrollView(panel, "panelCollectionScrollView", typeof(PanelCollectionScrollView), UIGrid.Arrangement.Vertical);
 		Set(panel, "uiCollectionScrollView", collections);
 		Slot(collections, collections.transform, "originalSlot", typeof(PanelCollectionScrollViewSlot));
+		// The centred collection jumps up.
+		var jump = Child(collections.transform.Find("originalSlot"), "jumpY", 0).gameObject.AddComponent<JumpYObjectFromPositionY>();
+		Set(jump, "standTransform", collections.transform);
+		Set(jump, "targetTransform", jump.transform.parent);
+		Set(jump, "isParentTarget", true);
+		Set(jump, "targetJumpY", 20f);
 
 		var balls = ScrollView(panel, "panelCollectionBallListScrollView", typeof(PanelCollectionBallListScrollView), UIGrid.Arrangement.Horizontal);
 		Set(panel, "uiCollectionBallListScrollView", balls);
@@ -207,7 +228,8 @@ public static class GameScene
 	{
 		foreach (var path in new[] { "PanelShop/btnClose", "PanelSettings/btnClose", "PanelAbility/btnClose", "PanelMsgLogOut/btnClose",
 			"PanelRequiredBall/btnClose", "PanelWeeklyReward/btnClose", "PanelCollection/btnBack", "PanelNewBall/btnBack",
-			"PanelPowerUp/btnBack", "PanelCredits/btnBack", "PanelLanguage/btnBack", "PanelMessage/btnCancel" })
+			"PanelPowerUp/btnBack", "PanelCredits/btnBack", "PanelLanguage/btnBack", "PanelMessage/btnCancel", "PanelInvite/btnClose",
+			"PanelWinPrize/btnBack", "PanelCompleteSet/btnNext", "PanelContinue/btnClose", "PanelGame/btnPause" })
 		{
 			var names = path.Split('/');
 			var button = Child(root.Find(names[0]), names[1], 0).gameObject;
@@ -228,6 +250,15 @@ public static class GameScene
 		}
 		Set(root.Find("PanelWinPrize").gameObject.AddComponent<BgaVolumeChanger>(), "volumePercent01", 0.5f);
 		Set(root.Find("PanelContinue").gameObject.AddComponent<EffectVolumeChanger>(), "volumePercent01", 0.5f);
+		// The pause and continue panels' effects play on in real time while the game is paused.
+		foreach (var name in new[] { "PanelCountdown", "PanelContinue" })
+		{
+			var effect = Child(root.Find(name), "effect", 0).gameObject;
+			effect.AddComponent<Animation>().clip = new AnimationClip { name = "Effect", wrapMode = WrapMode.Loop };
+			effect.AddComponent<AnimationAnimatorFromUnscaleTime>();
+			effect.AddComponent<ParticleSystem>();
+			effect.AddComponent<ParticleAnimatorFromUnscaleTime>();
+		}
 		GameObject.Find("PhaseGame").AddComponent<AvgFpsChecker>();
 	}
 
@@ -268,6 +299,10 @@ public static class GameScene
 		Field(bgInfo, "trBG").SetValue(bgInfo, Child(background.transform, "bg", 0));
 		Field(bgInfo, "speedBonus").SetValue(bgInfo, 1f);
 		bgInfos.SetValue(bgInfo, 0);
+		// A decoration of the stage, whose area the items keep off.
+		var decoration = Child(background.transform, "backgroundChildObject", halfHeight / 2).gameObject.AddComponent<BackgroundChildObject>();
+		Set(decoration, "width", halfWidth);
+		Set(decoration, "height", ball * 2);
 
 		foreach (float side in new[] { -1f, 1f })
 		{

@@ -149,6 +149,20 @@ public class GameplayTests
 	}
 
 	[Fact]
+	public void TheStagesDecorationScrollsWithItAndItemsKeepOffItsArea()
+	{
+		StartGame();
+		var decoration = UnityEngine.Object.FindObjectOfType<BackgroundChildObject>();
+		float y = decoration._position.y;
+		GameScene.Wait(1);
+		Assert.True(decoration._position.y < y);
+		Rect area = decoration.BoundRect;
+		Assert.False(BackGroundManager.Instance.TryMakeEmptyRandomPosition(area, 1, 1, out _));
+		decoration.SetActive(false);
+		Assert.True(BackGroundManager.Instance.TryMakeEmptyRandomPosition(area, 1, 1, out _));
+	}
+
+	[Fact]
 	public void GradedBallsFillTheFeverThatSpeedsTheBallsUntilItDrains()
 	{
 		float perHit = CommonDefine.FEVER_GAUGE_PER_HITBALL, drain = CommonDefine.FEVER_GAUGE_MINUS_FROM_FEVERMODE;
@@ -211,8 +225,11 @@ public class GameplayTests
 		GameScene.Click("PanelGame/btnPause");
 		Assert.True(Panel<PanelCountdown>());
 		Vector3 at = Ball._position;
+		var effect = GameScene.Find("PanelCountdown/effect").GetComponent<Animation>()["Effect"];
 		GameScene.Wait(1);
 		Assert.Equal(at, Ball._position);
+		// The panel's effect plays on in real time.
+		Assert.InRange(effect.time, 1f, 1.1f);
 		GameScene.Click("PanelCountdown/btnStart");
 		GameScene.Wait(0.5f);
 		Assert.False(Game.IsPause);

@@ -62,6 +62,9 @@ public class MainMenuTests : IDisposable
 		GameScene.Click("PanelMainmenu/btnCollectionBall");
 		Assert.True(Active<PanelCollection>());
 		Assert.Contains("Soccer Ball", Labels<PanelCollection>());
+		// The centred collection, the ball's own, jumps up.
+		var jumps = TestGame.Panel<PanelCollection>().GetComponentsInChildren<JumpYObjectFromPositionY>();
+		Assert.Equal(new[] { 20f, 0f, 0f, 0f }, jumps.Select(j => j._localPosition.y));
 
 		Swipe("panelCollectionBallListScrollView", 400, 200);
 		GameScene.Click("PanelCollection/btnStart");

@@ -284,6 +284,7 @@ public class ResultTests
 			GameScene.Click("PanelLanguage/btnBack");
 			GameScene.Wait(0.5f);
 			Assert.Contains("labelLanguage=\"한국어\"", GameScene.Screenshot());
+			Assert.Equal("Korean", TestGame.Panel<PanelSettings>().GetComponentInChildren<UILabel>().trueTypeFont.name);
 			GameScene.Click("PanelSettings/btnCredit");
 			GameScene.Wait(0.5f);
 			Assert.Contains(CommonDefine.FEEDBACK_URL, TestGame.Printed(() => GameScene.Click("PanelCredits/btnFeedback")));

@@ -5,7 +5,9 @@ using UnityEngine;
 public class UILabel : UIWidget
 {
 	private string m_text = string.Empty;
+	[SerializeField]
 	private int m_fontSize = 16;
+	[SerializeField]
 	private Font m_trueTypeFont;
 
 	public string text

@@ -75,6 +75,13 @@ namespace UnityEngine
 			return true;
 		}
 
+		// As its object becomes active, a default clip that the scene gave plays.
+		internal void PlayAutomatically()
+		{
+			if (m_clip != null)
+				Play(m_clip.name);
+		}
+
 		// The engine's step: each playing state moves on.
 		internal void Advance(float deltaTime)
 		{

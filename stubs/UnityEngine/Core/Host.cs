@@ -30,14 +30,16 @@ namespace UnityEngine
 			PlayerPrefs.Load();
 		}
 
-		// Runs build with the life cycle held, fills the null serialized references, then wakes the scene.
-		public static void BuildScene(Action build)
+		// Runs build with the life cycle held, fills the null serialized references, runs filled (what the scene puts on the
+		// filled objects), then wakes the scene.
+		public static void BuildScene(Action build, Action filled = null)
 		{
 			Runtime.s_Hold++;
 			try
 			{
 				build();
 				FillReferences();
+				if (filled != null) filled();
 			}
 			finally
 			{

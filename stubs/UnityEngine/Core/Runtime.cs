@@ -53,8 +53,19 @@ namespace UnityEngine
 			}
 		}
 
+		// Ends the scene as Unity unloads one: each enabled behaviour gets OnDisable, then each awoken one OnDestroy.
 		public static void Clear()
 		{
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+			{
+				if (!mb.m_OnEnableCalled) continue;
+				mb.m_OnEnableCalled = false;
+				Messages.Call(mb, "OnDisable");
+			}
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+			{
+				if (mb.m_Awoken) Messages.Call(mb, "OnDestroy");
+			}
 			foreach (GameObject go in s_Objects)
 			{
 				go.m_Destroyed = true;
@@ -117,6 +128,7 @@ namespace UnityEngine
 		{
 			if (s_Hold > 0) return;
 			foreach (MonoBehaviour mb in BehavioursIn(go)) Wake(mb);
+			foreach (Animation a in go.GetComponentsInChildren<Animation>()) a.PlayAutomatically();
 		}
 
 		public static void Deactivate(GameObject go)
@@ -152,6 +164,7 @@ namespace UnityEngine
 		public static void WakeAll()
 		{
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray()) Wake(mb);
+			foreach (Animation a in Object.FindObjectsOfType<Animation>()) a.PlayAutomatically();
 		}
 
 		#endregion
