@@ -42,14 +42,12 @@ namespace Facebook.Unity
 	{
 		public static AccessToken CurrentAccessToken { get; internal set; }
 
-		internal AccessToken(string userId, string tokenString)
+		internal AccessToken(string userId)
 		{
 			UserId = userId;
-			TokenString = tokenString;
 		}
 
 		public string UserId { get; private set; }
-		public string TokenString { get; private set; }
 	}
 
 	public static class FB
@@ -85,7 +83,7 @@ namespace Facebook.Unity
 		{
 			IsInitialized = true;
 			string token = PlayerPrefs.GetString(TOKEN_KEY, string.Empty);
-			AccessToken.CurrentAccessToken = string.IsNullOrEmpty(token) ? null : new AccessToken(PLAYER_ID, token);
+			AccessToken.CurrentAccessToken = string.IsNullOrEmpty(token) ? null : new AccessToken(PLAYER_ID);
 			if (onInitComplete != null)
 				onInitComplete();
 		}
@@ -95,7 +93,7 @@ namespace Facebook.Unity
 			string token = "token-" + PLAYER_ID;
 			PlayerPrefs.SetString(TOKEN_KEY, token);
 			PlayerPrefs.Save();
-			AccessToken.CurrentAccessToken = new AccessToken(PLAYER_ID, token);
+			AccessToken.CurrentAccessToken = new AccessToken(PLAYER_ID);
 			Debug.Log("[Facebook] logged in as " + PLAYER_NAME);
 			if (callback != null)
 				callback(new Result(null, new Dictionary<string, object> { { "user_id", PLAYER_ID }, { "access_token", token } }));

@@ -388,8 +388,7 @@ public class GameServerStandIn
 		return new WWWResponse()
 		{
 			status = status,
-			body = Encoding.UTF8.GetBytes(Json.Serialize(reply)),
-			headers = new Dictionary<string, string>() { { "Content-Type", "application/json" } }
+			body = Encoding.UTF8.GetBytes(Json.Serialize(reply))
 		};
 	}
 	#endregion

@@ -1,4 +1,4 @@
-// Stand-in for the Google Analytics V3 plug-in component: keeps the session state and prints the hits it would send.
+// Stand-in for the Google Analytics V3 plug-in component: prints the hits it would send.
 using UnityEngine;
 
 public class GoogleAnalyticsV3 : MonoBehaviour
@@ -14,16 +14,12 @@ public class GoogleAnalyticsV3 : MonoBehaviour
 	public string bundleVersion;
 	public DebugMode logLevel = DebugMode.ERROR;
 
-	bool m_isSession;
-
 	public void StartSession()
 	{
-		m_isSession = true;
 	}
 
 	public void StopSession()
 	{
-		m_isSession = false;
 	}
 
 	public void LogScreen(string title)

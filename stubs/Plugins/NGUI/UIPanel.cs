@@ -10,7 +10,6 @@ public class UIPanel : MonoBehaviour
 
 	private int m_depth = 0;
 	private Vector2 m_clipOffset = Vector2.zero;
-	private bool m_isChanged = false;
 
 	public int depth
 	{
@@ -35,9 +34,8 @@ public class UIPanel : MonoBehaviour
 		return Mathf.Abs(x) <= baseClipRegion.z * 0.5f && Mathf.Abs(y) <= baseClipRegion.w * 0.5f;
 	}
 
-	// Marks the panel for a rebuild of its widgets (done on the next draw, of which there is none)
+	// Would rebuild the panel's widgets on the next draw, of which there is none
 	public void Invalidate(bool includeChildren)
 	{
-		m_isChanged = true;
 	}
 }

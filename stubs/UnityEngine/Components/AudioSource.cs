@@ -11,7 +11,6 @@ namespace UnityEngine
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
-		public bool mute { get; set; }
 		public bool loop { get; set; }
 
 		// Seconds played of the current clip.
@@ -63,9 +62,5 @@ namespace UnityEngine
 			m_paused = false;
 			m_startTime = Time.unscaledTime - m_pausedAt;
 		}
-
-		public void PlayOneShot(AudioClip oneShot) { }
-
-		public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
 	}
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		private Dictionary<string, float> m_floats = new Dictionary<string, float>();
-		private Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
 		private Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
 
 		public Material(Shader shader)
@@ -20,7 +19,6 @@ namespace UnityEngine
 			name = source.name;
 			renderQueue = source.renderQueue;
 			m_floats = new Dictionary<string, float>(source.m_floats);
-			m_colors = new Dictionary<string, Color>(source.m_colors);
 			m_textures = new Dictionary<string, Texture>(source.m_textures);
 			mainTextureOffset = source.mainTextureOffset;
 			mainTextureScale = source.mainTextureScale;
@@ -34,25 +32,10 @@ namespace UnityEngine
 		public int renderQueue { get; set; } = 2000;
 
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Vector2 mainTextureOffset { get; set; }
 		public Vector2 mainTextureScale { get; set; } = Vector2.one;
 
 		public void SetFloat(string name, float value) { m_floats[name] = value; }
-
-		public float GetFloat(string name)
-		{
-			float value;
-			return m_floats.TryGetValue(name, out value) ? value : 0f;
-		}
-
-		public void SetColor(string name, Color value) { m_colors[name] = value; }
-
-		public Color GetColor(string name)
-		{
-			Color value;
-			return m_colors.TryGetValue(name, out value) ? value : Color.white;
-		}
 
 		public void SetTexture(string name, Texture value) { m_textures[name] = value; }
 

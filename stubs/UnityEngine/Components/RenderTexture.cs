@@ -11,15 +11,10 @@ namespace UnityEngine
 		{
 			this.width = width;
 			this.height = height;
-			this.depth = depth;
-			this.format = format;
 			m_pixels = new Color[width * height];
 		}
 
 		public static RenderTexture active { get; set; }
-
-		public int depth { get; set; }
-		public RenderTextureFormat format { get; set; }
 	}
 
 	public enum RenderTextureFormat

@@ -3,11 +3,9 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		private bool m_enabled = true;
 		private Material[] m_sharedMaterials = new Material[0];
 		private int m_materialOwner;   // the instance id of the renderer that made its own copy
 
-		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 		public int sortingOrder { get; set; }
 		public int sortingLayerID { get; set; }
 

@@ -4,7 +4,6 @@ namespace UnityEngine
 	public class TextMesh : Component
 	{
 		public string text { get; set; } = "";
-		public Color color { get; set; } = Color.white;
 		public Font font { get; set; } = new Font("Arial");
 		public int fontSize { get; set; }
 	}

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Texture2D: a real pixel array (rows bottom to top), PNG in and out.
+// Stand-in for Unity's Texture2D: a real pixel array (rows bottom to top), PNG out.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -26,13 +26,6 @@ namespace UnityEngine
 			Texture2D copy = (Texture2D)base.CloneAsset();
 			copy.m_pixels = (Color[])m_pixels.Clone();
 			return copy;
-		}
-
-		private Color GetPixel(int x, int y)
-		{
-			x = Mathf.Clamp(x, 0, width - 1);
-			y = Mathf.Clamp(y, 0, height - 1);
-			return m_pixels[y * width + x];
 		}
 
 		private void SetPixel(int x, int y, Color color)
@@ -107,105 +100,6 @@ namespace UnityEngine
 			return png.ToArray();
 		}
 
-		// Reads an 8-bit, non-interlaced PNG (grey, grey+alpha, RGB or RGBA); false for anything else.
-		public bool LoadImage(byte[] data)
-		{
-			if (data == null || data.Length < 8 || data[0] != 137 || data[1] != 80)
-				return false;
-			int w = 0, h = 0, colorType = -1;
-			MemoryStream idat = new MemoryStream();
-			int pos = 8;
-			while (pos + 8 <= data.Length)
-			{
-				int length = ReadInt(data, pos);
-				string type = System.Text.Encoding.ASCII.GetString(data, pos + 4, 4);
-				int start = pos + 8;
-				if (type == "IHDR")
-				{
-					w = ReadInt(data, start);
-					h = ReadInt(data, start + 4);
-					if (data[start + 8] != 8 || data[start + 12] != 0)
-						return false;
-					colorType = data[start + 9];
-				}
-				else if (type == "IDAT")
-					idat.Write(data, start, length);
-				else if (type == "IEND")
-					break;
-				pos = start + length + 4;
-			}
-
-			int channels = colorType == 0 ? 1 : colorType == 4 ? 2 : colorType == 2 ? 3 : colorType == 6 ? 4 : 0;
-			if (channels == 0 || w <= 0 || h <= 0)
-				return false;
-
-			int stride = w * channels;
-			byte[] raw = new byte[(stride + 1) * h];
-			idat.Position = 0;
-			using (ZLibStream z = new ZLibStream(idat, CompressionMode.Decompress))
-			{
-				int read = 0, n;
-				while (read < raw.Length && (n = z.Read(raw, read, raw.Length - read)) > 0)
-					read += n;
-			}
-
-			Color[] pixels = new Color[w * h];
-			byte[] prev = new byte[stride];
-			byte[] line = new byte[stride];
-			for (int row = 0; row < h; ++row)
-			{
-				int filter = raw[row * (stride + 1)];
-				Array.Copy(raw, row * (stride + 1) + 1, line, 0, stride);
-				Unfilter(filter, line, prev, channels);
-				int y = h - 1 - row;
-				for (int x = 0; x < w; ++x)
-				{
-					int k = x * channels;
-					byte r, g, b, a = 255;
-					if (channels <= 2)
-					{
-						r = g = b = line[k];
-						if (channels == 2) a = line[k + 1];
-					}
-					else
-					{
-						r = line[k]; g = line[k + 1]; b = line[k + 2];
-						if (channels == 4) a = line[k + 3];
-					}
-					pixels[y * w + x] = new Color32(r, g, b, a);
-				}
-				byte[] t = prev; prev = line; line = t;
-			}
-
-			width = w;
-			height = h;
-			m_pixels = pixels;
-			return true;
-		}
-
-		private static void Unfilter(int filter, byte[] line, byte[] prev, int bpp)
-		{
-			for (int i = 0; i < line.Length; ++i)
-			{
-				int a = i >= bpp ? line[i - bpp] : 0;
-				int b = prev[i];
-				int c = i >= bpp ? prev[i - bpp] : 0;
-				int add;
-				switch (filter)
-				{
-					case 1: add = a; break;
-					case 2: add = b; break;
-					case 3: add = (a + b) / 2; break;
-					case 4:
-						int pa = Math.Abs(b - c), pb = Math.Abs(a - c), pc = Math.Abs(a + b - 2 * c);
-						add = pa <= pb && pa <= pc ? a : (pb <= pc ? b : c);
-						break;
-					default: add = 0; break;
-				}
-				line[i] = (byte)(line[i] + add);
-			}
-		}
-
 		private static void WriteChunk(Stream s, string type, byte[] body)
 		{
 			byte[] len = new byte[4];
@@ -238,11 +132,6 @@ namespace UnityEngine
 			b[at + 1] = (byte)(v >> 16);
 			b[at + 2] = (byte)(v >> 8);
 			b[at + 3] = (byte)v;
-		}
-
-		private static int ReadInt(byte[] b, int at)
-		{
-			return (b[at] << 24) | (b[at + 1] << 16) | (b[at + 2] << 8) | b[at + 3];
 		}
 	}
 }

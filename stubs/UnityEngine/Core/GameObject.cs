@@ -10,8 +10,6 @@ namespace UnityEngine
 		internal bool m_ActiveSelf = true;
 		Transform m_Transform;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, null) { }
 
 		public GameObject(string name, params Type[] components)
@@ -27,7 +25,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return m_Transform; } }
-		public GameObject gameObject { get { return this; } }
 
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
@@ -83,11 +80,8 @@ namespace UnityEngine
 		{
 			foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				RequireComponent r = (RequireComponent)a;
-				foreach (Type need in new Type[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-				{
-					if (need != null && GetComponent(need) == null) AddComponent(need);
-				}
+				Type need = ((RequireComponent)a).m_Type0;
+				if (need != null && GetComponent(need) == null) AddComponent(need);
 			}
 			Component c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
@@ -107,7 +101,6 @@ namespace UnityEngine
 		}
 
 		public T[] GetComponents<T>() { return Collect<T>(false, true, false); }
-		public Component[] GetComponents(Type type) { return Collect(type, false, true, false).ToArray(); }
 
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive)
@@ -115,25 +108,14 @@ namespace UnityEngine
 			T[] all = Collect<T>(true, includeInactive, false);
 			return all.Length > 0 ? all[0] : default(T);
 		}
-		public Component GetComponentInChildren(Type type)
-		{
-			List<Component> all = Collect(type, true, false, false);
-			return all.Count > 0 ? all[0] : null;
-		}
 
 		public T[] GetComponentsInChildren<T>() { return Collect<T>(true, false, false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect<T>(true, includeInactive, false); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return Collect(type, true, includeInactive, false).ToArray(); }
 
 		public T GetComponentInParent<T>()
 		{
 			T[] all = Collect<T>(false, false, true);
 			return all.Length > 0 ? all[0] : default(T);
-		}
-		public Component GetComponentInParent(Type type)
-		{
-			List<Component> all = Collect(type, false, false, true);
-			return all.Count > 0 ? all[0] : null;
 		}
 
 		T[] Collect<T>(bool children, bool includeInactive, bool parents)
@@ -207,7 +189,6 @@ namespace UnityEngine
 		#region Messages
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's MonoBehaviour: the game's scripts, their coroutines and timed calls.
+// Stand-in for Unity's MonoBehaviour: the game's scripts and their coroutines.
 using System.Collections;
 using System.Reflection;
 
@@ -44,17 +44,9 @@ namespace UnityEngine
 			if (routine != null && routine.m_Owner == this) routine.Stop();
 		}
 
-		public void StopCoroutine(IEnumerator routine) { Runtime.StopCoroutines(this, routine, null); }
-
 		public void StopCoroutine(string methodName) { Runtime.StopCoroutines(this, null, methodName); }
 
 		public void StopAllCoroutines() { Runtime.StopCoroutines(this, null, null); }
-
-		#endregion
-
-		#region Invoke
-
-		public void Invoke(string methodName, float time) { Runtime.AddInvoke(this, methodName, time); }
 
 		#endregion
 	}

@@ -114,11 +114,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return new List<Object>(Runtime.FindActive(type)).ToArray();
-		}
-
 		#endregion
 	}
 

@@ -26,14 +26,5 @@ namespace UnityEngine
 
 		// A circle's world radius; negative for a box.
 		internal virtual float WorldRadius { get { return -1f; } }
-
-		public Bounds bounds
-		{
-			get
-			{
-				Vector2 e = WorldExtents;
-				return new Bounds(new Vector3(WorldCenter.x, WorldCenter.y, transform.position.z), new Vector3(e.x * 2f, e.y * 2f, 0f));
-			}
-		}
 	}
 }

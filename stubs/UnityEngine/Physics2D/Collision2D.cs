@@ -4,13 +4,9 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Rigidbody2D rigidbody { get; internal set; }
 		public ContactPoint2D[] contacts { get; internal set; }
 
 		// The receiver's velocity less the other's, from before the contact.
 		public Vector2 relativeVelocity { get; internal set; }
-
-		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 }

@@ -1,9 +1,8 @@
-// Stand-in for Unity's ContactPoint2D: where two colliders touched, the normal pointing toward the receiver.
+// Stand-in for Unity's ContactPoint2D: where two colliders touched.
 namespace UnityEngine
 {
 	public struct ContactPoint2D
 	{
 		public Vector2 point { get; internal set; }
-		public Vector2 normal { get; internal set; }
 	}
 }

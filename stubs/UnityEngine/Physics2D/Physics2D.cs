@@ -149,8 +149,8 @@ namespace UnityEngine
 					Resolve(ra, rb, normal, depth);
 					if (isNew)
 					{
-						Collision2D ca = MakeCollision(b, rb, point, normal, va - vb);
-						Collision2D cb = MakeCollision(a, ra, point, -normal, vb - va);
+						Collision2D ca = MakeCollision(b, point, va - vb);
+						Collision2D cb = MakeCollision(a, point, vb - va);
 						messages.Add(() => Send(a, ra, "OnCollisionEnter2D", ca));
 						messages.Add(() => Send(b, rb, "OnCollisionEnter2D", cb));
 					}
@@ -204,14 +204,12 @@ namespace UnityEngine
 				rb.velocity = vb - normal * (impulse * invB);
 		}
 
-		private static Collision2D MakeCollision(Collider2D other, Rigidbody2D otherBody, Vector2 point, Vector2 normal, Vector2 relativeVelocity)
+		private static Collision2D MakeCollision(Collider2D other, Vector2 point, Vector2 relativeVelocity)
 		{
 			ContactPoint2D contact = new ContactPoint2D();
 			contact.point = point;
-			contact.normal = normal;
 			Collision2D collision = new Collision2D();
 			collision.collider = other;
-			collision.rigidbody = otherBody;
 			collision.contacts = new ContactPoint2D[] { contact };
 			collision.relativeVelocity = relativeVelocity;
 			return collision;

@@ -10,12 +10,6 @@ namespace UnityEngine
 		public bool isKinematic { get; set; }
 		public float gravityScale { get; set; } = 1f;
 
-		public Vector2 position
-		{
-			get { return transform.position; }
-			set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
-		}
-
 		// A force (mass 1) acts over the next step.
 		public void AddForce(Vector2 force) { m_force += force; }
 	}

@@ -1,17 +1,12 @@
-// Stand-in for Unity's SceneManager: one scene lives here, so loading prints and keeps the scene's name.
+// Stand-in for Unity's SceneManager: one scene lives here, so loading prints the scene's name.
 using System;
 
 namespace UnityEngine.SceneManagement
 {
 	public static class SceneManager
 	{
-		static string s_ActiveName = "";
-
-		public static Scene GetActiveScene() { return new Scene(s_ActiveName); }
-
 		public static void LoadScene(string sceneName)
 		{
-			s_ActiveName = sceneName;
 			Console.WriteLine("SceneManager.LoadScene: " + sceneName);
 		}
 
@@ -20,14 +15,5 @@ namespace UnityEngine.SceneManagement
 			LoadScene(sceneName);
 			return new AsyncOperation();
 		}
-	}
-
-	public struct Scene
-	{
-		readonly string m_Name;
-
-		internal Scene(string name) { m_Name = name; }
-
-		public string name { get { return m_Name; } }
 	}
 }

@@ -6,7 +6,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		static bool s_HostDown, s_Down, s_WasDown;
-		static Vector2 s_HostPos, s_Pos, s_LastPos;
+		static Vector2 s_HostPos, s_Pos;
 		static readonly HashSet<KeyCode> s_HostKeys = new HashSet<KeyCode>();
 		static HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
 		static HashSet<KeyCode> s_LastKeys = new HashSet<KeyCode>();
@@ -26,7 +26,7 @@ namespace UnityEngine
 		internal static void Clear()
 		{
 			s_HostDown = s_Down = s_WasDown = false;
-			s_HostPos = s_Pos = s_LastPos = Vector2.zero;
+			s_HostPos = s_Pos = Vector2.zero;
 			s_HostKeys.Clear();
 			s_Keys.Clear();
 			s_LastKeys.Clear();
@@ -36,7 +36,6 @@ namespace UnityEngine
 		internal static void BeginFrame()
 		{
 			s_WasDown = s_Down;
-			s_LastPos = s_Pos;
 			s_Down = s_HostDown;
 			s_Pos = s_HostPos;
 			s_LastKeys = s_Keys;
@@ -47,45 +46,9 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int button) { return button == 0 && s_Down; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_Down && !s_WasDown; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && !s_Down && s_WasDown; }
 
 		public static int touchCount { get { return s_Down || s_WasDown ? 1 : 0; } }
 
-		public static Touch GetTouch(int index)
-		{
-			Touch t = new Touch();
-			t.fingerId = 0;
-			t.position = s_Pos;
-			t.deltaPosition = s_WasDown ? s_Pos - s_LastPos : Vector2.zero;
-			t.deltaTime = Time.unscaledDeltaTime;
-			t.tapCount = 1;
-			if (s_Down && !s_WasDown) t.phase = TouchPhase.Began;
-			else if (!s_Down) t.phase = TouchPhase.Ended;
-			else t.phase = t.deltaPosition == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved;
-			return t;
-		}
-
-		public static bool GetKey(KeyCode key) { return s_Keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_Keys.Contains(key) && !s_LastKeys.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return !s_Keys.Contains(key) && s_LastKeys.Contains(key); }
-	}
-
-	public struct Touch
-	{
-		public int fingerId;
-		public Vector2 position;
-		public Vector2 deltaPosition;
-		public float deltaTime;
-		public int tapCount;
-		public TouchPhase phase;
-	}
-
-	public enum TouchPhase
-	{
-		Began = 0,
-		Moved = 1,
-		Stationary = 2,
-		Ended = 3,
-		Canceled = 4
 	}
 }

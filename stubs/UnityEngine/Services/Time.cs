@@ -13,7 +13,6 @@ namespace UnityEngine
 		public static float unscaledTime { get { return (float)s_Unscaled; } }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
-		public static float fixedTime { get { return (float)s_Fixed; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get; private set; }
 

@@ -16,7 +16,6 @@ namespace UnityEngine
 	{
 		public int status = 200;
 		public byte[] body;
-		public Dictionary<string, string> headers = new Dictionary<string, string>();
 	}
 
 	public class WWW : CustomYieldInstruction, IDisposable
@@ -27,17 +26,12 @@ namespace UnityEngine
 		readonly int m_Frame;
 		byte[] m_Bytes = new byte[0];
 		string m_Error;
-		Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
 		Texture2D m_Texture;
 
 		// Answers requests whose address starts with urlPrefix (the longest prefix wins).
 		public static void RegisterServer(string urlPrefix, Func<WWWRequest, WWWResponse> handler) { s_Servers[urlPrefix] = handler; }
 
 		public WWW(string url) : this(url, null, null) { }
-
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
@@ -75,15 +69,10 @@ namespace UnityEngine
 				return;
 			}
 			m_Bytes = response.body ?? new byte[0];
-			if (response.headers != null) m_ResponseHeaders = new Dictionary<string, string>(response.headers);
 			if (response.status >= 400) m_Error = response.status + " " + (System.Net.HttpStatusCode)response.status;
 		}
 
-		public string url { get { return m_Url; } }
-
 		public bool isDone { get { return Time.frameCount > m_Frame; } }
-
-		public float progress { get { return isDone ? 1f : 0f; } }
 
 		public override bool keepWaiting { get { return !isDone; } }
 
@@ -92,8 +81,6 @@ namespace UnityEngine
 		public byte[] bytes { get { return isDone ? m_Bytes : new byte[0]; } }
 
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
-
-		public Dictionary<string, string> responseHeaders { get { return isDone ? m_ResponseHeaders : new Dictionary<string, string>(); } }
 
 		// A blank texture stands for the picture the answer holds.
 		public Texture2D texture
@@ -111,16 +98,6 @@ namespace UnityEngine
 	public class WWWForm
 	{
 		readonly List<string> m_Fields = new List<string>();
-
-		public Dictionary<string, string> headers
-		{
-			get
-			{
-				Dictionary<string, string> h = new Dictionary<string, string>();
-				h["Content-Type"] = "application/x-www-form-urlencoded";
-				return h;
-			}
-		}
 
 		public void AddField(string fieldName, string value)
 		{
