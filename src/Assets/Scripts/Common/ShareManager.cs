@@ -33,8 +33,7 @@ public class ShareManager : MonoSingletonNoCreate<ShareManager>
 
 	public void ShareImage(string path, string subject, string title, string text)
 	{
-		// The device's share sheet
-		Debug.Log(string.Format("[Share] would share {0}: {1}", path, text));
+		NativeShare.Share(path, subject, title, text);
 
 		m_isSharing = false;
 	}
