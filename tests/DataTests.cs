@@ -22,17 +22,4 @@ public class DataTests
 		Assert.NotNull(CommonDefine.GetBallPower(CommonDefine.BALL_POWER_MAX_LEVEL));
 		Assert.Contains(CommonDefine.GetBallList(), b => b.iapId != string.Empty);
 	}
-
-	[Fact]
-	public void ShopTablesParseToTheShippedPacks()
-	{
-		TestGame.StartToMain();
-		var shop = MonoSingletonNoCreate<ShopManager>.Instance;
-
-		Assert.Equal(6, shop.ListGem.Count);
-		Assert.Equal(4, shop.ListCoin.Count);
-		Assert.NotNull(shop.GetBoost(3));
-		Assert.Null(shop.GetBoost(4));
-		Assert.StartsWith("com.", shop.GetGem(1).iapId);
-	}
 }

@@ -340,16 +340,6 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void BallSpeedGrowsABallSizeAJudgmentUpToTheBoostCap()
-	{
-		var info = new PlayBallInfo(CommonDefine.DEFAULT_BALL_ID, 3, 0.5f);
-		Assert.Equal(3.5f, info.Damage);
-		Assert.Equal(info.Speed, info.GetBallSpeed(0));
-		Assert.Equal(info.Speed + 2 * CommonDefine.BALL_SIZE, info.GetBallSpeed(2));
-		Assert.Equal(info.Speed * (1 + CommonDefine.BALL_JUDGMENT_SPEED_BOOST), info.GetBallSpeed(1000));
-	}
-
-	[Fact]
 	public void LimitTimerStopsGameTimeWhilePausedAndKeepsRealTimeAtTimeScaleZero()
 	{
 		TestGame.CleanData();

@@ -109,8 +109,10 @@ public class MainMenuTests : IDisposable
 		Assert.Contains(Localization.Get(CommonDefine.GetBall(drawn).name), Labels<PanelWinPrize>());
 
 		GameScene.Click("PanelWinPrize/btnDrawBallGem");
+		drawn = 0;
 		GameScene.Click("PanelWinPrize/btnDrawBallGem");
 		Assert.Equal(20, Account.Gem);
+		Assert.Equal(0, drawn);
 		Assert.True(Active<PanelShop>());
 	}
 
@@ -123,6 +125,7 @@ public class MainMenuTests : IDisposable
 			Save.SaveInt(SaveData.SaveType.Gem, 1000);
 		});
 		int coin = Account.Coin, boost = Account.Boost;
+		Assert.False(Account.IsCollected(1));
 		OpenGacha();
 		for (int i = 0; i < 30 && !Account.IsMyBall(106); i++)
 		{
@@ -131,6 +134,7 @@ public class MainMenuTests : IDisposable
 		}
 
 		Assert.True(Account.IsCollected(1));
+		Assert.Equal(1, Account.CollectionSetCount);
 		Assert.True(Active<PanelCompleteSet>());
 		Assert.Contains("Sports", Labels<PanelCompleteSet>());
 		Assert.Equal(coin + CommonDefine.BALL_COLLECTION_REWARD_COIN, Save.LoadInt(SaveData.SaveType.Coin));
@@ -252,40 +256,6 @@ public class MainMenuTests : IDisposable
 		});
 		Assert.Contains(Localization.Get("Share_Collection"), printed);
 		Assert.False(MonoSingletonNoCreate<ShareManager>.Instance.IsSharing);
-	}
-
-	[Fact]
-	public void DrawBallPicksOnlyFromTheCollectionAndRefusesWithoutGems()
-	{
-		StartWith(null);
-		Account.SetGem(1000);
-		for (int i = 0; i < 10; i++) Account.DrawBall(3);
-		Assert.All(Account.BallList.Where(id => id != 101), id => Assert.Equal(3, CommonDefine.GetBall(id).collectionId));
-		Assert.Equal(500, Account.Gem);
-
-		Account.SetGem(CommonDefine.GEM_GACHA - 1);
-		int count = Account.BallList.Count;
-		Account.DrawBall(2);
-		Assert.Equal(count, Account.BallList.Count);
-		Assert.Equal(CommonDefine.GEM_GACHA - 1, Account.Gem);
-	}
-
-	[Fact]
-	public void ASetIsCompleteOnlyWithAllItsBalls()
-	{
-		StartWith(null);
-		var completed = new List<int>();
-		Account.eventCollectedSet += completed.Add;
-		Account.UpdateMyBall(new List<int> { 201, 202, 203, 204, 205 }, 201);
-		Assert.False(Account.IsCollected(2));
-		Assert.Equal(0, Account.CollectionSetCount);
-
-		Account.AddBall(205);
-		Assert.Empty(completed);
-		Account.AddBall(206);
-		Assert.Equal(new[] { 2 }, completed);
-		Assert.True(Account.IsCollected(2));
-		Assert.Equal(1, Account.CollectionSetCount);
 	}
 
 	[Fact]

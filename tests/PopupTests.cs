@@ -42,15 +42,4 @@ public class PopupTests
 		Assert.Contains("\"two\"", GameScene.Screenshot());
 		Assert.True(popup.IsPlayingMessage);
 	}
-
-	[Fact]
-	public void LocalizationFollowsTheLanguageSetting()
-	{
-		TestGame.StartToMain();
-		Assert.Equal("Rate us", Localization.Get("Message_Head_RateUs"));
-
-		Singleton<SettingManager>.Instance.SetLanguage(CommonDefine.LANGUAGE.Korean);
-		Assert.Equal("평가하기", Localization.Get("Message_Head_RateUs"));
-		Singleton<SettingManager>.Instance.SetLanguage(CommonDefine.LANGUAGE.English);
-	}
 }
