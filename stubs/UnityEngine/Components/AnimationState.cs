@@ -18,12 +18,6 @@ namespace UnityEngine
 		public WrapMode wrapMode { get; set; }
 		public float length { get { return clip.length; } }
 
-		public float normalizedTime
-		{
-			get { return length > 0f ? time / length : (enabled ? 0f : 1f); }
-			set { time = value * length; }
-		}
-
 		// Playing while enabled and not past its end (a loop plays on).
 		internal bool IsRunning
 		{

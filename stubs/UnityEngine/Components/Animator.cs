@@ -7,8 +7,6 @@ namespace UnityEngine
 		private float m_time;
 		private float m_length;
 
-		public float speed { get; set; } = 1f;
-
 		public void Play(string stateName)
 		{
 			m_time = 0f;
@@ -18,7 +16,7 @@ namespace UnityEngine
 
 		public void Stop() { m_time = m_length; }
 
-		public void Update(float deltaTime) { m_time += speed * deltaTime; }
+		public void Update(float deltaTime) { m_time += deltaTime; }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{

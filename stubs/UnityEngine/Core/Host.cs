@@ -63,8 +63,6 @@ namespace UnityEngine
 
 		public static void ClickGUI(string caption) { GUI.Click(caption); }
 
-		public static void Pause(bool paused) { Runtime.Send("OnApplicationPause", paused); }
-
 		#region Reference filling
 
 		static void FillReferences()

@@ -1,4 +1,4 @@
-// Part of the stand-in engine: the scene's objects, the life cycle, pending destroys, coroutines, timed calls and the frame loop.
+// Part of the stand-in engine: the scene's objects, the life cycle, pending destroys, coroutines, animations and the frame loop.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,18 +13,10 @@ namespace UnityEngine
 			public float time;
 		}
 
-		class TimedCall
-		{
-			public MonoBehaviour owner;
-			public string method;
-			public float time;
-		}
-
 		static List<GameObject> s_Objects = new List<GameObject>();
 		static List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		static List<PendingDestroy> s_Destroys = new List<PendingDestroy>();
 		static List<Coroutine> s_Coroutines = new List<Coroutine>();
-		static List<TimedCall> s_Invokes = new List<TimedCall>();
 		static List<Behaviour> s_Animated = new List<Behaviour>();
 
 		// While above zero, new objects wait with Awake/OnEnable until the hold ends (scene building, cloning).
@@ -75,7 +67,6 @@ namespace UnityEngine
 			s_Behaviours.Clear();
 			s_Destroys.Clear();
 			s_Coroutines.Clear();
-			s_Invokes.Clear();
 			s_Animated.Clear();
 			s_Hold = 0;
 		}
@@ -190,7 +181,6 @@ namespace UnityEngine
 			if (mb != null)
 			{
 				StopCoroutines(mb, null, null);
-				CancelInvokes(mb);
 				if (mb.m_OnEnableCalled)
 				{
 					mb.m_OnEnableCalled = false;
@@ -216,7 +206,6 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in all)
 			{
 				StopCoroutines(mb, null, null);
-				CancelInvokes(mb);
 				if (mb.m_Awoken && !mb.m_Destroyed) Messages.Call(mb, "OnDestroy");
 			}
 			Transform parent = go.transform.m_Parent;
@@ -281,30 +270,6 @@ namespace UnityEngine
 
 		#endregion
 
-		#region Invoke
-
-		public static void AddInvoke(MonoBehaviour owner, string method, float delay)
-		{
-			s_Invokes.Add(new TimedCall { owner = owner, method = method, time = Time.time + delay });
-		}
-
-		static void CancelInvokes(MonoBehaviour owner)
-		{
-			s_Invokes.RemoveAll(i => ReferenceEquals(i.owner, owner));
-		}
-
-		static void RunInvokes()
-		{
-			foreach (TimedCall i in s_Invokes.ToArray())
-			{
-				if (i.time > Time.time || !s_Invokes.Contains(i)) continue;
-				s_Invokes.Remove(i);
-				if (!i.owner.m_Destroyed && i.owner.gameObject.activeInHierarchy) Messages.Call(i.owner, i.method);
-			}
-		}
-
-		#endregion
-
 		#region Animation
 
 		// The animations and animators that have played; the engine moves them on after Update.
@@ -345,14 +310,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void Send(string message, object value)
-		{
-			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-			{
-				if (mb.isActiveAndEnabled) Messages.CallWith(mb, message, value);
-			}
-		}
-
 		public static void Step(float frameTime)
 		{
 			Time.BeginFrame(frameTime);
@@ -365,7 +322,6 @@ namespace UnityEngine
 				Resume(Coroutine.WaitKind.FixedUpdate);
 			}
 			Each("Update", true);
-			RunInvokes();
 			Resume(Coroutine.WaitKind.Frame);
 			Animate();
 			Each("LateUpdate", false);
