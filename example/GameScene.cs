@@ -75,7 +75,7 @@ public static class GameScene
 		// A label a ball grade.
 		Host.ArrayLengths["PanelRequiredBall.labelMyBallCounts"] = 3;
 		Host.ArrayLengths["PanelRequiredBall.labelBallToLevelCount"] = 3;
-		// The clips: a panel's in and out, and the power-up, which outlasts the 1.5 s that PanelPowerUp waits.
+		// The clips: a panel's in and out, the power-up, which outlasts the 1.5 s that PanelPowerUp waits, and the pause panels' effect.
 		Host.ClipLengths["PanelIn"] = 0.3f;
 		Host.ClipLengths["PanelOut"] = 0.3f;
 		Host.ClipLengths["PowerUp"] = 2f;
