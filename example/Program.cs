@@ -24,7 +24,7 @@ public static class Program
 					GameScene.Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
 					break;
 				case "click":
-					GameScene.Click(line.Trim().Substring(6));
+					GameScene.Click(line.Trim().Substring(5).Trim());
 					break;
 				case "press":
 				case "release":

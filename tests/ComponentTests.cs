@@ -100,6 +100,11 @@ public class ComponentTests
 			settings.SetLowSpec(false);
 		}
 		Assert.True(effect.activeSelf);
+
+		var deactiver = effect.GetComponent<LowSpecDeactiver>();
+		UnityEngine.Object.Destroy(effect);
+		Host.Step();
+		Assert.DoesNotContain(deactiver, settings.eventChangeLowSpec?.GetInvocationList().Select(d => d.Target) ?? new object[0]);
 	}
 
 	[Fact]
@@ -146,11 +151,13 @@ public class ComponentTests
 		var stand = new GameObject("stand").transform;
 		var target = new GameObject("target").transform;
 		var widget = new GameObject("widget").AddComponent<UIWidget>();
-		ScaleObjectFromDistance scaled = null;
+		ScaleObjectFromDistance scaled = null, doubled = null;
 		Host.BuildScene(() =>
 		{
 			var fields = new (string, object)[] { ("standTransform", stand), ("targetTransform", target), ("maxDistance", 100f), ("farScale", 0.5f) };
 			scaled = Add<ScaleObjectFromDistance>(new GameObject("scaled"), fields);
+			doubled = Add<ScaleObjectFromDistance>(new GameObject("doubled"), fields.Append(("isFixedScreenRatio", true)).ToArray());
+			doubled.transform.localScale = Vector3.one * 2;
 			Add<NguiAlphaObjectFromDistance>(new GameObject("faded"), fields.Append(("widgetAlpha", widget)).ToArray());
 		});
 
@@ -159,6 +166,7 @@ public class ComponentTests
 			target.position = new Vector3(x, 0, 0);
 			Host.Step();
 			Assert.Equal(expected, scaled.transform.localScale.x, 3);
+			Assert.Equal(2 * expected * (1280f / 720 / 1.775f), doubled.transform.localScale.x, 3);
 			Assert.Equal(expected, widget.alpha, 3);
 		}
 	}
@@ -167,18 +175,22 @@ public class ComponentTests
 	public void CombineMeshesAndTexturesMergesItsObjectsIntoOneMeshOnAnAtlas()
 	{
 		TestGame.CleanData();
-		GameObject Part(float x, Color color)
+		Texture2D Texture(Color color)
+		{
+			var texture = new Texture2D(2, 2);
+			texture.SetPixels(Enumerable.Repeat(color, 4).ToArray());
+			return texture;
+		}
+		GameObject Part(float x, Texture2D texture)
 		{
 			var go = new GameObject("part");
 			go.transform.position = new Vector3(x, 0, 0);
 			go.AddComponent<MeshFilter>().mesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.up, Vector3.right }, uv = new[] { Vector2.zero, Vector2.up, Vector2.right }, triangles = new[] { 0, 1, 2 } };
-			var texture = new Texture2D(2, 2);
-			texture.SetPixels(Enumerable.Repeat(color, 4).ToArray());
 			go.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard")) { mainTexture = texture };
 			return go;
 		}
 		var combiner = new GameObject("combined").AddComponent<CombineMeshesAndTextures>();
-		combiner.objectsToCombine = new[] { Part(0, Color.red), Part(10, Color.black) };
+		combiner.objectsToCombine = new[] { Part(0, Texture(Color.red)), Part(10, Texture(Color.black)) };
 		Host.Step();
 
 		var mesh = combiner.GetComponent<MeshFilter>().mesh;
@@ -189,6 +201,15 @@ public class ComponentTests
 		Assert.Equal(4, atlas.width);
 		Assert.Equal(Color.red, atlas.GetPixels()[0]);
 		Assert.Equal(Color.black, atlas.GetPixels()[3]);
+
+		// parts that share a texture take one slot of the atlas
+		var red = Texture(Color.red);
+		var shared = new GameObject("shared").AddComponent<CombineMeshesAndTextures>();
+		shared.objectsToCombine = new[] { Part(0, red), Part(1, red), Part(2, red), Part(3, red), Part(4, Texture(Color.black)) };
+		Host.Step();
+		atlas = (Texture2D)shared.GetComponent<MeshRenderer>().material.mainTexture;
+		Assert.Equal(Color.black, atlas.GetPixels()[3]);
+		Assert.Equal(new Vector2(1, 0), shared.GetComponent<MeshFilter>().mesh.uv[14]);
 	}
 
 	[Fact]
@@ -200,12 +221,16 @@ public class ComponentTests
 		var widget = new GameObject("widget").AddComponent<UIWidget>();
 		widget.height = 960;
 		widget.gameObject.AddComponent<UIWidgetAutoScreenScaling>();
+		var heightBased = new GameObject("heightBased").AddComponent<UIWidget>();
+		heightBased.width = 640;
+		Add<UIWidgetAutoScreenScaling>(heightBased.gameObject, ("widthBase", false));
 		var wideOnly = new GameObject("wideOnly");
 		wideOnly.AddComponent<AutoDeactiveFromScreenRatio>();
 		Host.Step();
 
 		Assert.Equal((1280f / 720) / (720f / 1280), resizer.transform.localScale.x, 3);
 		Assert.Equal(1137, widget.height);
+		Assert.Equal(540, heightBased.width);
 		Assert.False(wideOnly.activeSelf);
 
 		Screen.SetResolution(1600, 720, true);

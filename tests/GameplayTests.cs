@@ -99,6 +99,9 @@ public class GameplayTests
 		TestGame.Panel<PanelPerfect>().eventIn += () => perfectShown = true;
 		Tap();
 		Assert.Equal(1, Game.JudgmentPerfectCount);
+		Vector3 stopped = ball._position;
+		Host.Step();
+		Assert.Equal(stopped, ball._position);
 		Assert.True(ball.IsUpDirection);
 		Assert.Equal(1, ball.CurrentDamage);
 		GameScene.Wait(CommonDefine.BALL_DIVIDE_DELAY + 0.1f);
@@ -137,6 +140,14 @@ public class GameplayTests
 		GameScene.Wait(1);
 		Assert.Equal(bottom - speed, Walls.WallBottom, 0);
 
+		// walls above their start come down faster, by up to the boost speed
+		var lowest = UnityEngine.Object.FindObjectsOfType<WallObject>().OrderBy(w => w._position.y).First();
+		lowest._position += Vector3.up * (CommonDefine.WALL_DOWN_BOOST_DELTA_Y / 2 - Walls.WallBottomFromStartPos);
+		float boost = CommonDefine.WALL_DOWN_BOOST_SPEED;
+		CommonDefine.WALL_DOWN_BOOST_SPEED = 100;
+		try { Assert.Equal(CommonDefine.WALL_DOWN_SPEED + 50, Game.WallMoveSpeed, 2); }
+		finally { CommonDefine.WALL_DOWN_BOOST_SPEED = boost; }
+
 		Tap();
 		var wallStop = GameScene.Find("itemObjectPools" + (int)CommonDefine.ITEMTYPE.WALLSTOP).GetComponent<ItemObjectPool>().GetObject();
 		wallStop.Play(Ball._position + (Vector3)(Ball.CurrentDirection * 0.1f));
@@ -158,6 +169,8 @@ public class GameplayTests
 		Assert.True(decoration._position.y < y);
 		Rect area = decoration.BoundRect;
 		Assert.False(BackGroundManager.Instance.TryMakeEmptyRandomPosition(area, 1, 1, out _));
+		var around = new Rect(area.x - 10, area.y - 10, area.width + 20, area.height + 20);
+		Assert.False(BackGroundManager.Instance.TryMakeEmptyRandomPosition(around, around.width, around.height, out _));
 		decoration.SetActive(false);
 		Assert.True(BackGroundManager.Instance.TryMakeEmptyRandomPosition(area, 1, 1, out _));
 	}
@@ -179,6 +192,7 @@ public class GameplayTests
 			Tap();
 			Assert.True(FeverManager.Instance.IsFeverMode);
 			var ball = Ball;
+			GameScene.Wait(CommonDefine.BALL_JUDGMENT_STOPANDGO_TIME + 0.02f);
 			Assert.Equal(ball.CurrentDirection.magnitude, ball.BallSpeed, 1);
 			Assert.True(WaitUntil(() => !FeverManager.Instance.IsFeverMode, 2));
 			Assert.True(ball.BallSpeed < ball.CurrentDirection.magnitude);
@@ -353,7 +367,9 @@ public class GameplayTests
 		Assert.Equal(CommonDefine.JUDGMENT_NORMAL_DELTA_MIN, Line.NormalDelta);
 		ball._position = new Vector3(0, y, 0);
 		Assert.Equal(CommonDefine.JUDGMENT.NONE, Line.JudgmentNow(ball));
+		ball._rigidbody2D.velocity = Vector2.zero;
 		GameScene.Wait(CommonDefine.JUDGMENT_PENALTY_COMBO_BREAK_TIME + 0.1f);
+		ball._rigidbody2D.velocity = Vector2.down;
 		Assert.Equal(CommonDefine.JUDGMENT.PERFECT, Line.JudgmentNow(ball));
 	}
 

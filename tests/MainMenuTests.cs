@@ -175,6 +175,7 @@ public class MainMenuTests : IDisposable
 
 		var skill = Account.PlayedBallCollectionBonusSkillList.Single();
 		Account.ExtendBallCollectionBonusSkillTime(skill);
+		Assert.Equal(30, Account.Gem);
 		Assert.Equal(600, skill.durationTime);
 		Assert.Equal(CommonDefine.BALL_COLLECTION_SKILL_EXTEND_COUNT_MAX, skill.extendCount);
 	}
@@ -209,6 +210,19 @@ public class MainMenuTests : IDisposable
 		GameScene.Wait(1);
 		Assert.NotNull(GameScene.Find("btnFacebookLogin"));
 		Assert.DoesNotContain("Alice", Labels<PanelMainmenu>());
+	}
+
+	[Fact]
+	public void RankingsSortUsersWithoutARankAfterTheRankedOnes()
+	{
+		var ranked = new GameUserInfo { name = "ranked", weeklyScore = 10, allTimeScore = 10, weeklyRankAvailable = true, allTimeRankAvailable = true, collectionRankAvailable = true };
+		var unranked = new GameUserInfo { name = "unranked", weeklyScore = 50, allTimeScore = 50, collectionSetCount = 5 };
+		foreach (Comparison<GameUserInfo> sort in new Comparison<GameUserInfo>[] { GameUserInfo.SortWeeklyRank, GameUserInfo.SortAllTimeRank, GameUserInfo.SortCollectionRank })
+		{
+			var users = new List<GameUserInfo> { ranked, unranked };
+			users.Sort(sort);
+			Assert.Equal(new[] { "ranked", "unranked" }, users.Select(u => u.name));
+		}
 	}
 
 	[Fact]

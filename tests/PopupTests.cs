@@ -25,6 +25,30 @@ public class PopupTests
 	}
 
 	[Fact]
+	public void PanelBroughtBackInWhileGoingOutStaysInAndAnAutomaticOutComesOnce()
+	{
+		TestGame.StartToMain();
+		var credits = TestGame.Panel<PanelCredits>();
+		credits.In();
+		GameScene.Wait(1);
+		credits.Out();
+		GameScene.Wait(0.1f);
+		credits.In();
+		GameScene.Wait(1);
+		Assert.True(credits._activeSelf && credits.IsStopAnimation);
+
+		typeof(UIPopupPanel).GetField("isAutomaticallyOut", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(credits, true);
+		int outs = 0;
+		credits.eventOut += () => outs++;
+		credits.Out();
+		credits.In();
+		credits.Out();
+		GameScene.Wait(2);
+		Assert.Equal(2, outs);
+		Assert.False(credits._activeSelf);
+	}
+
+	[Fact]
 	public void SecondMessageWaitsUntilTheFirstIsClosed()
 	{
 		TestGame.StartToMain();

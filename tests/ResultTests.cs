@@ -101,6 +101,9 @@ public class ResultTests
 		Assert.True(Account.IsBallUpgradePossible());
 		Account.SetBallUpgradeLevel(3);
 		Assert.False(Account.IsBallUpgradePossible());
+		int coin = Account.Coin;
+		Assert.False(Account.TryBallUpgrade());
+		Assert.Equal(coin, Account.Coin);
 
 		var all = CommonDefine.GetBallList().ConvertAll(b => b.id);
 		Account.UpdateMyBall(all, 101);
@@ -137,6 +140,9 @@ public class ResultTests
 			balls.ForEach(b => b.drawrate = b == balls[2] ? 1 : 0);
 			Account.DrawBall(-1);
 			Assert.True(Account.IsMyBall(balls[2].id));
+			Assert.Equal(2, Account.BallList.Count);
+			Account.SetCoin(CommonDefine.COIN_WIN_A_PRIZE - 1);
+			Account.DrawBall();
 			Assert.Equal(2, Account.BallList.Count);
 		}
 		finally

@@ -39,7 +39,7 @@ public class ShopTests
 	}
 
 	// A game ended on the result screen, which offers a sale ball (the coin menu's own rules turned off).
-	static int ToResultWithSaleBall()
+	static int ToResultWithSaleBall(int score = 0)
 	{
 		TestGame.StartToMain();
 		int level = CommonDefine.RESULT_COINMENU_SHOW_LEVEL;
@@ -49,9 +49,14 @@ public class ShopTests
 		try
 		{
 			Account.PlayGame();
-			Account.EndGame(0);
+			Account.EndGame(score);
 			MonoSingletonNoCreate<PhaseManager>.Instance.ChangePhase(PhaseManager.Phase.Result);
 			GameScene.Wait(2);
+			if (score > 0)
+			{
+				GameScene.Click("PanelPopupNewRecord/btnOk");
+				GameScene.Wait(1);
+			}
 		}
 		finally
 		{
@@ -157,6 +162,12 @@ public class ShopTests
 		BuyFromStore("btnSaleBall", true, true);
 		Assert.True(Account.IsMyBall(ballId));
 		Assert.Contains(ballId.ToString(), Saved(SaveData.SaveType.BallList_New));
+	}
+
+	[Fact]
+	public void ANewBestsResultOffersTheSaleBallAfterTheRecord()
+	{
+		Assert.NotEqual(-1, ToResultWithSaleBall(12));
 	}
 
 	[Fact]

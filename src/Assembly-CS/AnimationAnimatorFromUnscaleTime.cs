@@ -29,7 +29,7 @@ public class AnimationAnimatorFromUnscaleTime : MonoBehaviour
 				{
 					isAnimating = true;
 				}
-				else if( m_animation.clip.isLooping == false )
+				else if( m_animation.clip == null || m_animation.clip.isLooping == false )
 				{
 					state.time = state.length;
 				}
@@ -37,7 +37,7 @@ public class AnimationAnimatorFromUnscaleTime : MonoBehaviour
 			
 			m_animation.Sample();
 
-			isAnimating = isAnimating || m_animation.clip.isLooping;
+			isAnimating = isAnimating || ( m_animation.clip != null && m_animation.clip.isLooping );
 		}
 		
 		if( m_animator != null )
@@ -45,7 +45,7 @@ public class AnimationAnimatorFromUnscaleTime : MonoBehaviour
 			m_animator.Update( Time.unscaledDeltaTime );
 			
 			AnimatorStateInfo stateInfo = m_animator.GetCurrentAnimatorStateInfo( 0 );
-			isAnimating = stateInfo.loop || ( Mathf.Clamp01( stateInfo.normalizedTime ) != 1.0f );
+			isAnimating = isAnimating || stateInfo.loop || ( Mathf.Clamp01( stateInfo.normalizedTime ) != 1.0f );
 		}
 		
 		if( isAnimating == false )

@@ -13,7 +13,10 @@ using UnityEngine;
 		
 		void Start()
 		{
-			outPopupPanel = GetComponent< UIPopupPanel >();
+			if( outPopupPanel == null )
+			{
+				outPopupPanel = GetComponent< UIPopupPanel >();
+			}
 			
 			if( outPopupPanel == null )
 			{

@@ -27,7 +27,7 @@ using UnityEngine;
 			}
 			else
 			{
-				widget.width = (int)((float)widget.width * ( deviceAspectRatio / defaultAspectRatio ));
+				widget.width = (int)((float)widget.width * ( defaultAspectRatio / deviceAspectRatio ));
 			}
 			
 		}

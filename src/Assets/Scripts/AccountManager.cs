@@ -531,7 +531,7 @@ public class AccountManager : MonoSingletonNoCreate<AccountManager> {
 
 	//보너스 타임 확장(젬으로 구매)
 	public void ExtendBallCollectionBonusSkillTime(PlayedBallCollectionBonusSkill playedSkill) {
-		if (TryUseGem(CommonDefine.GEM_COLLECTION_EXTEND_TIME)) {
+		if (CommonDefine.BALL_COLLECTION_SKILL_EXTEND_COUNT_MAX > playedSkill.extendCount && TryUseGem(CommonDefine.GEM_COLLECTION_EXTEND_TIME)) {
 			var skillTimeRateList = CommonDefine.BALL_COLLECTION_SKILL_TIME_RATE;
 			var skillTimeIndex = Utility.RandomFromRate(skillTimeRateList);
 			int skillTimeSec = CommonDefine.BALL_COLLECTION_SKILL_TIME[skillTimeIndex];
@@ -669,6 +669,9 @@ public class AccountManager : MonoSingletonNoCreate<AccountManager> {
 				int v = Utility.RandomFromRate(drawrateList);
 				collectionId = collectionList[v].id;
 			}
+			else {
+				return;
+			}
 		}
 		else if (!TryUseGem(CommonDefine.GEM_GACHA)) {
 			return;
@@ -688,7 +691,7 @@ public class AccountManager : MonoSingletonNoCreate<AccountManager> {
 		AddBall(findball.id);
 		
 		Utility.SafeInvoke(eventDrawBall, findball.id, isNew);
-		MonoSingletonNoCreate<AnalyticsManager>.Instance.DrawBall(collectionId != -1);
+		MonoSingletonNoCreate<AnalyticsManager>.Instance.DrawBall(couple);
 
 	}
 
@@ -976,11 +979,11 @@ public class AccountManager : MonoSingletonNoCreate<AccountManager> {
 	}
 
 	public bool TryBallUpgrade () {
-		if (!TryUseCoin (CoinPowerUp)) {
+		if (!IsBallUpgradePossible ()) {
 			return false;
 		}
 
-		if (!IsBallUpgradePossible ()) {
+		if (!TryUseCoin (CoinPowerUp)) {
 			return false;
 		}
 

@@ -1,5 +1,5 @@
 // Stand-in for Unity's Physics2D: scene queries and the plain fixed-step simulation.
-// Each step moves the non-kinematic bodies by their velocity, then finds the colliders that start to
+// Each step moves the bodies by their velocity (gravity and forces only on non-kinematic ones), then finds the colliders that start to
 // overlap: triggers get OnTriggerEnter2D (OnTriggerExit2D when they part), solid pairs with a dynamic
 // body get OnCollisionEnter2D after the dynamic body is pushed out and bounced off (restitution 1).
 // Layers set apart by IgnoreLayerCollision never meet. Shapes are axis-aligned boxes and circles; rotation is ignored.
@@ -84,12 +84,9 @@ namespace UnityEngine
 		{
 			foreach (Rigidbody2D body in Object.FindObjectsOfType<Rigidbody2D>())
 			{
-				if (body.isKinematic)
-				{
-					body.m_force = Vector2.zero;
-					continue;
-				}
-				body.velocity += (s_gravity * body.gravityScale + body.m_force) * dt;
+				// a kinematic body moves by its velocity alone
+				if (!body.isKinematic)
+					body.velocity += (s_gravity * body.gravityScale + body.m_force) * dt;
 				body.m_force = Vector2.zero;
 				Transform t = body.transform;
 				t.position += (Vector3)(body.velocity * dt);

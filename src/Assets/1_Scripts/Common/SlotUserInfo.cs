@@ -48,6 +48,7 @@ public class SlotUserInfo : MonoBehaviourObject
 
             if (texPhoto.mainTexture == null)
             {
+                MonoSingletonNoCreate<PlatformManager>.Instance.eventPictureLoadComplete -= OnPictureLoadComplete;
                 MonoSingletonNoCreate<PlatformManager>.Instance.eventPictureLoadComplete += OnPictureLoadComplete;
             }
         }

@@ -280,9 +280,9 @@ public class PanelCollection : UIPopupPanel
 		if(m_isCenterGacha)
 		{
 			UpdateGachaButton();
-			UpdateGachaPossible();
 			PlayAudioScroll();
 		}
+		UpdateGachaPossible();
 	}
 
 	void OnBallInCenter(int ballId)

@@ -227,7 +227,7 @@ public static class CommonDefine
 
 	//! 초당 거리
 	public static float WALL_DOWN_SPEED = 15.0f;
-	public static float WALL_DOWN_BOOST_SPEED = 100.0f;
+	public static float WALL_DOWN_BOOST_SPEED = 300.0f;
 	public static float WALL_DOWN_BOOST_DELTA_Y = 300.0f;
 	//! 벽이 이 높이 아래로 오면 판정선에 가까울수록 느려진다
 	public static float WALL_DOWN_SLOW_DELTA_Y = -150.0f;

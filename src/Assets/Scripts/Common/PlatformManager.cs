@@ -376,7 +376,10 @@ public class PlatformManager : MonoSingletonNoCreate<PlatformManager>
 	private void OnPictureLoad(string id, WWWManager.WWWObject wwwObject)
 	{
 		if (!MonoSingleton<WWWManager>.Instance.IsSuccess(wwwObject))
+		{
+			m_dictPicture.Remove(id);
 			return;
+		}
 
 		Texture2D tex = wwwObject.www.texture;
 		m_dictPicture[id] = tex;

@@ -92,7 +92,8 @@ public class PopupUI : MonoSingletonNoCreate<PopupUI>
 		UIPopupPanel panel = null;
 		if (!m_dictPanel.TryGetValue(panelName, out panel))
 		{
-			GameObject go = GameObject.Instantiate(Resources.Load(MakeResourcesPath(panelName))) as GameObject;
+			Object prefab = Resources.Load(MakeResourcesPath(panelName));
+			GameObject go = prefab != null ? GameObject.Instantiate(prefab) as GameObject : null;
 			if (go != null)
 			{
 				panel = go.GetComponent<UIPopupPanel>();

@@ -115,10 +115,18 @@ namespace LormeRex
 	{
 		// this is a costly operation , make update not to be called too frequent
 		int n = InnerList.Count;
-		while (item.Index - 1 >= 0 && OnCompare(item.Index - 1, item.Index) > 0)
-			SwitchElements(item.Index - 1, item.Index);
-		while (item.Index + 1 < n && OnCompare(item.Index + 1, item.Index) < 0)
-			SwitchElements(item.Index + 1, item.Index);
+		while (item.Index > 0 && OnCompare((item.Index - 1) / 2, item.Index) > 0)
+			SwitchElements((item.Index - 1) / 2, item.Index);
+		do
+		{
+			int pp = item.Index, p = pp;
+			int pl = 2 * pp + 1, pr = 2 * pp + 2;
+			if (pl < n && OnCompare(p, pl) > 0) p = pl; //左ノード比較
+			if (pr < n && OnCompare(p, pr) > 0) p = pr; //右ノード比較
+			if (p == pp) break;
+			SwitchElements(p, pp);
+		}
+		while (true);
 	}
 
     /** Get the smallest object without removing it. */

@@ -48,7 +48,7 @@ public class ScaleObjectFromDistance : MonoBehaviourObject
 	private int m_screenWidth;
 	private int m_screenHeight;
 
-	Vector3 m_defaultScale = Vector3.one;
+	Vector3 m_defaultScale = Vector3.zero;
 	Vector3 m_fixedScale = Vector3.one;
 
 	void OnEnable()

@@ -171,7 +171,8 @@ public class SettingManager : Singleton<SettingManager>
 		private set
 		{
 			Singleton<SaveData>.Instance.SaveBool(SaveData.SaveType.Setting_IsLowSpec, value);
-			SetRecordVideo(false);
+			if (value)
+				SetRecordVideo(false);
 		}
 	}
 	#endregion

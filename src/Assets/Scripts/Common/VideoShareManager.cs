@@ -40,7 +40,7 @@ public class VideoShareManager : MonoSingletonNoCreate<VideoShareManager>
 
 	public void StopRecording()
 	{
-		if (Singleton<SettingManager>.Instance.IsRecordVideo)
+		if (Singleton<SettingManager>.Instance.IsRecordVideo && IsRecordPossible)
 		{
 			Everyplay.StopRecording();
 			m_isRecoredVideo = true;

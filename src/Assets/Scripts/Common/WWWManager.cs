@@ -74,6 +74,7 @@ public class WWWManager : MonoSingleton<WWWManager>
 			if (IsSuccess(wwwObject) || wwwObject.retryCount <= 0)
 				break;
 
+			wwwObject.www.Dispose();
 			--wwwObject.retryCount;
 		}
 

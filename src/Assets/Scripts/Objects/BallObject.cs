@@ -240,8 +240,8 @@ public class BallObject : MonoBehaviourObject
 
     public void SetDamageBonus(float damageBonus)
     {
+        m_currentDamage *= (1f + damageBonus) / (1f + m_damageBonus);
         m_damageBonus = damageBonus;
-        m_currentDamage *= (1f + m_damageBonus);
     }
 
 
@@ -579,7 +579,7 @@ public class BallObject : MonoBehaviourObject
 
     private void OnChangeFeverMode(bool isFeverMode)
     {
-        m_currentDamage *= (isFeverMode ? CommonDefine.FEVER_MODE_BALL_POWER : 1f);
+        m_currentDamage *= (isFeverMode ? CommonDefine.FEVER_MODE_BALL_POWER : 1f / CommonDefine.FEVER_MODE_BALL_POWER);
     }
 
 
@@ -689,6 +689,7 @@ public class BallObject : MonoBehaviourObject
     {
         Vector2 velocity = _rigidbody2D.velocity;
         _rigidbody2D.isKinematic = true;
+        _rigidbody2D.velocity = Vector2.zero;
         float endTime = PhaseGame.Instance.CurrentTime + stopTime;
         while (true)
         {

@@ -499,7 +499,7 @@ public class PhaseGame : PhaseBase
 
             if (MonoSingletonNoCreate<WallObjectManager>.Instance.WallBottomFromStartPos > 0)
             {
-                additiveSpeed = (1f - Mathf.Clamp01((CommonDefine.WALL_DOWN_BOOST_DELTA_Y - MonoSingletonNoCreate<WallObjectManager>.Instance.WallBottomFromStartPos) / CommonDefine.WALL_DOWN_BOOST_DELTA_Y)) * CommonDefine.WALL_DOWN_BOOST_DELTA_Y;
+                additiveSpeed = (1f - Mathf.Clamp01((CommonDefine.WALL_DOWN_BOOST_DELTA_Y - MonoSingletonNoCreate<WallObjectManager>.Instance.WallBottomFromStartPos) / CommonDefine.WALL_DOWN_BOOST_DELTA_Y)) * CommonDefine.WALL_DOWN_BOOST_SPEED;
             }
             else if(MonoSingletonNoCreate<WallObjectManager>.Instance.WallBottom < CommonDefine.WALL_DOWN_SLOW_DELTA_Y)
             {

@@ -23,8 +23,8 @@ public class GameUserInfo
 
     public static int SortWeeklyRank(GameUserInfo a, GameUserInfo b)
     {
-        if (!a.weeklyRankAvailable)
-            return 1;
+        if (!a.weeklyRankAvailable || !b.weeklyRankAvailable)
+            return b.weeklyRankAvailable.CompareTo(a.weeklyRankAvailable);
 
         if (a.weeklyScore == b.weeklyScore)
             return a.weeklyRank.CompareTo(b.weeklyRank) * -1;
@@ -34,8 +34,8 @@ public class GameUserInfo
 
     public static int SortAllTimeRank(GameUserInfo a, GameUserInfo b)
     {
-        if (!a.allTimeRankAvailable)
-            return 1;
+        if (!a.allTimeRankAvailable || !b.allTimeRankAvailable)
+            return b.allTimeRankAvailable.CompareTo(a.allTimeRankAvailable);
 
         if (a.allTimeScore == b.allTimeScore)
             return a.allTimeRank.CompareTo(b.allTimeRank) * -1;
@@ -45,8 +45,8 @@ public class GameUserInfo
 
     public static int SortCollectionRank(GameUserInfo a, GameUserInfo b)
     {
-        if (!a.collectionRankAvailable)
-            return 1;
+        if (!a.collectionRankAvailable || !b.collectionRankAvailable)
+            return b.collectionRankAvailable.CompareTo(a.collectionRankAvailable);
 
         if (a.collectionSetCount != b.collectionSetCount)
             return a.collectionSetCount.CompareTo(b.collectionSetCount) * -1;

@@ -251,10 +251,8 @@ public class BackGroundManager : MonoSingletonNoCreate<BackGroundManager>
                 Rect rectChild = node.Current.BoundRect;
 
                 // 判定部分につき、可読性で分割せずに縦並びにしておく
-                if (rectChild.xMin <= rectTemplate.xMin && rectTemplate.xMin <= rectChild.xMax && rectChild.yMin <= rectTemplate.yMin && rectTemplate.yMin <= rectChild.yMax ||
-                    rectChild.xMin <= rectTemplate.xMax && rectTemplate.xMax <= rectChild.xMax && rectChild.yMin <= rectTemplate.yMin && rectTemplate.yMin <= rectChild.yMax ||
-                    rectChild.xMin <= rectTemplate.xMin && rectTemplate.xMin <= rectChild.xMax && rectChild.yMin <= rectTemplate.yMax && rectTemplate.yMax <= rectChild.yMax ||
-                    rectChild.xMin <= rectTemplate.xMax && rectTemplate.xMax <= rectChild.xMax && rectChild.yMin <= rectTemplate.yMax && rectTemplate.yMax <= rectChild.yMax)
+                if (rectChild.xMin <= rectTemplate.xMax && rectTemplate.xMin <= rectChild.xMax &&
+                    rectChild.yMin <= rectTemplate.yMax && rectTemplate.yMin <= rectChild.yMax)
                 {
                     // 衝突があるのでループさせる
                     isLoop = true;

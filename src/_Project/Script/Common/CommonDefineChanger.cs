@@ -92,91 +92,91 @@ public class CommonDefineChanger : MonoBehaviour
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "공 출발 속도 보너스" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.TEMP_BALL_START_SPEED_BONUS = Convert.ToInt32( GUILayout.TextField( CommonDefine.TEMP_BALL_START_SPEED_BONUS.ToString() ) );
+			CommonDefine.TEMP_BALL_START_SPEED_BONUS = ToInt32( GUILayout.TextField( CommonDefine.TEMP_BALL_START_SPEED_BONUS.ToString() ), CommonDefine.TEMP_BALL_START_SPEED_BONUS );
 			GUILayout.EndHorizontal();
 			
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "공 공격력 보너스" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.TEMP_BALL_DAMAGE_BONUS = Convert.ToInt32( GUILayout.TextField( CommonDefine.TEMP_BALL_DAMAGE_BONUS.ToString() ) );
+			CommonDefine.TEMP_BALL_DAMAGE_BONUS = ToInt32( GUILayout.TextField( CommonDefine.TEMP_BALL_DAMAGE_BONUS.ToString() ), CommonDefine.TEMP_BALL_DAMAGE_BONUS );
 			GUILayout.EndHorizontal();
 
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "공 출발 각도 최소" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.BALL_START_ANGLE_MIN = Convert.ToSingle( GUILayout.TextField( CommonDefine.BALL_START_ANGLE_MIN.ToString() ) );
+			CommonDefine.BALL_START_ANGLE_MIN = ToSingle( GUILayout.TextField( CommonDefine.BALL_START_ANGLE_MIN.ToString() ), CommonDefine.BALL_START_ANGLE_MIN );
 			GUILayout.EndHorizontal();
 			
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "공 출발 각도 최대" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.BALL_START_ANGLE_MAX = Convert.ToSingle( GUILayout.TextField( CommonDefine.BALL_START_ANGLE_MAX.ToString() ) );
+			CommonDefine.BALL_START_ANGLE_MAX = ToSingle( GUILayout.TextField( CommonDefine.BALL_START_ANGLE_MAX.ToString() ), CommonDefine.BALL_START_ANGLE_MAX );
 			GUILayout.EndHorizontal();
 
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "공 판정 부스터 속도(0.5 = 150%)" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.BALL_JUDGMENT_SPEED_BOOST = Convert.ToSingle( GUILayout.TextField( CommonDefine.BALL_JUDGMENT_SPEED_BOOST.ToString() ) );
+			CommonDefine.BALL_JUDGMENT_SPEED_BOOST = ToSingle( GUILayout.TextField( CommonDefine.BALL_JUDGMENT_SPEED_BOOST.ToString() ), CommonDefine.BALL_JUDGMENT_SPEED_BOOST );
 			GUILayout.EndHorizontal();
 
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "공 판정 부스터 시간" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.BALL_JUDGMENT_SPEED_BOOST_TIME = Convert.ToSingle( GUILayout.TextField( CommonDefine.BALL_JUDGMENT_SPEED_BOOST_TIME.ToString() ) );
+			CommonDefine.BALL_JUDGMENT_SPEED_BOOST_TIME = ToSingle( GUILayout.TextField( CommonDefine.BALL_JUDGMENT_SPEED_BOOST_TIME.ToString() ), CommonDefine.BALL_JUDGMENT_SPEED_BOOST_TIME );
 			GUILayout.EndHorizontal();
 
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "공 판정 부스터 속도 없는 벽 범위" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.BALL_BOOST_NO_DELTA_Y = Convert.ToSingle( GUILayout.TextField( CommonDefine.BALL_BOOST_NO_DELTA_Y.ToString() ) );
+			CommonDefine.BALL_BOOST_NO_DELTA_Y = ToSingle( GUILayout.TextField( CommonDefine.BALL_BOOST_NO_DELTA_Y.ToString() ), CommonDefine.BALL_BOOST_NO_DELTA_Y );
 			GUILayout.EndHorizontal();
 
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "공 판정 부스터 속도 줄어드는 벽 높이" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.BALL_BOOST_SLOW_DELTA_Y = Convert.ToSingle( GUILayout.TextField( CommonDefine.BALL_BOOST_SLOW_DELTA_Y.ToString() ) );
+			CommonDefine.BALL_BOOST_SLOW_DELTA_Y = ToSingle( GUILayout.TextField( CommonDefine.BALL_BOOST_SLOW_DELTA_Y.ToString() ), CommonDefine.BALL_BOOST_SLOW_DELTA_Y );
 			GUILayout.EndHorizontal();
 
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "퍼펙트시 다음 공 생성 시간" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.BALL_DIVIDE_DELAY = Convert.ToSingle( GUILayout.TextField( CommonDefine.BALL_DIVIDE_DELAY.ToString() ) );
+			CommonDefine.BALL_DIVIDE_DELAY = ToSingle( GUILayout.TextField( CommonDefine.BALL_DIVIDE_DELAY.ToString() ), CommonDefine.BALL_DIVIDE_DELAY );
 			GUILayout.EndHorizontal();
 
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "벽 체력 공식 값" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.WALL_HP_VALUE = Convert.ToInt32( GUILayout.TextField( CommonDefine.WALL_HP_VALUE.ToString() ) );
+			CommonDefine.WALL_HP_VALUE = ToInt32( GUILayout.TextField( CommonDefine.WALL_HP_VALUE.ToString() ), CommonDefine.WALL_HP_VALUE );
 			GUILayout.EndHorizontal();
 
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "벽 떨어지는 속도" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.WALL_DOWN_SPEED = Convert.ToSingle( GUILayout.TextField( CommonDefine.WALL_DOWN_SPEED.ToString() ) );
+			CommonDefine.WALL_DOWN_SPEED = ToSingle( GUILayout.TextField( CommonDefine.WALL_DOWN_SPEED.ToString() ), CommonDefine.WALL_DOWN_SPEED );
 			GUILayout.EndHorizontal();
 
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "벽 떨어지는 추가 속도" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.WALL_DOWN_BOOST_SPEED = Convert.ToSingle( GUILayout.TextField( CommonDefine.WALL_DOWN_BOOST_SPEED.ToString() ) );
+			CommonDefine.WALL_DOWN_BOOST_SPEED = ToSingle( GUILayout.TextField( CommonDefine.WALL_DOWN_BOOST_SPEED.ToString() ), CommonDefine.WALL_DOWN_BOOST_SPEED );
 			GUILayout.EndHorizontal();
 
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "벽 떨어지는 추가 속도 최고 위치" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.WALL_DOWN_BOOST_DELTA_Y = Convert.ToSingle( GUILayout.TextField( CommonDefine.WALL_DOWN_BOOST_DELTA_Y.ToString() ) );
+			CommonDefine.WALL_DOWN_BOOST_DELTA_Y = ToSingle( GUILayout.TextField( CommonDefine.WALL_DOWN_BOOST_DELTA_Y.ToString() ), CommonDefine.WALL_DOWN_BOOST_DELTA_Y );
 			GUILayout.EndHorizontal();
 
 
@@ -184,63 +184,63 @@ public class CommonDefineChanger : MonoBehaviour
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "보스벽 추가 체력값" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.BOSS_WALL_HP_ADD = Convert.ToInt32( GUILayout.TextField( CommonDefine.BOSS_WALL_HP_ADD.ToString() ) );
+			CommonDefine.BOSS_WALL_HP_ADD = ToInt32( GUILayout.TextField( CommonDefine.BOSS_WALL_HP_ADD.ToString() ), CommonDefine.BOSS_WALL_HP_ADD );
 			GUILayout.EndHorizontal();
 
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "벽 이펙트 재 등장 방지 벽 갯수" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.WALL_EFFECT_NOBIRTH_WALLCOUNT = Convert.ToInt32( GUILayout.TextField( CommonDefine.WALL_EFFECT_NOBIRTH_WALLCOUNT.ToString() ) );
+			CommonDefine.WALL_EFFECT_NOBIRTH_WALLCOUNT = ToInt32( GUILayout.TextField( CommonDefine.WALL_EFFECT_NOBIRTH_WALLCOUNT.ToString() ), CommonDefine.WALL_EFFECT_NOBIRTH_WALLCOUNT );
 			GUILayout.EndHorizontal();
 
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "판정 범위" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.JUDGMENT_NORMAL_DELTA = Convert.ToSingle( GUILayout.TextField( CommonDefine.JUDGMENT_NORMAL_DELTA.ToString() ) );
+			CommonDefine.JUDGMENT_NORMAL_DELTA = ToSingle( GUILayout.TextField( CommonDefine.JUDGMENT_NORMAL_DELTA.ToString() ), CommonDefine.JUDGMENT_NORMAL_DELTA );
 			GUILayout.EndHorizontal();
 
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "퍼펙트 판정 범위" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.JUDGMENT_PERFECT_DELTA = Convert.ToSingle( GUILayout.TextField( CommonDefine.JUDGMENT_PERFECT_DELTA.ToString() ) );
+			CommonDefine.JUDGMENT_PERFECT_DELTA = ToSingle( GUILayout.TextField( CommonDefine.JUDGMENT_PERFECT_DELTA.ToString() ), CommonDefine.JUDGMENT_PERFECT_DELTA );
 			GUILayout.EndHorizontal();
 
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "아이템 등장 확률(%)" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.ITEM_RATE = Convert.ToSingle( GUILayout.TextField( ( CommonDefine.ITEM_RATE * 100 ).ToString() ) )/100;
+			CommonDefine.ITEM_RATE = ToSingle( GUILayout.TextField( ( CommonDefine.ITEM_RATE * 100 ).ToString() ), CommonDefine.ITEM_RATE * 100 )/100;
 			GUILayout.EndHorizontal();
 
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "코인 아이템 등장 확률(%)" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.COINITEM_BRITHRATE = Convert.ToSingle( GUILayout.TextField( ( CommonDefine.COINITEM_BRITHRATE * 100 ).ToString() ) )/100;
+			CommonDefine.COINITEM_BRITHRATE = ToSingle( GUILayout.TextField( ( CommonDefine.COINITEM_BRITHRATE * 100 ).ToString() ), CommonDefine.COINITEM_BRITHRATE * 100 )/100;
 			GUILayout.EndHorizontal();
 
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "코인아이템시 코인을 끌어드리는 힘" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.COINBLACKHOLE_POWER = Convert.ToSingle( GUILayout.TextField( ( CommonDefine.COINBLACKHOLE_POWER * 100 ).ToString() ) )/100;
+			CommonDefine.COINBLACKHOLE_POWER = ToSingle( GUILayout.TextField( ( CommonDefine.COINBLACKHOLE_POWER * 100 ).ToString() ), CommonDefine.COINBLACKHOLE_POWER * 100 )/100;
 			GUILayout.EndHorizontal();
 
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "코인아이템시 코인을 끌어드리는 랜덤시간범위" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.COINBLOCKHOLE_WAITTIME = Convert.ToSingle( GUILayout.TextField( CommonDefine.COINBLOCKHOLE_WAITTIME.ToString() ) );
+			CommonDefine.COINBLOCKHOLE_WAITTIME = ToSingle( GUILayout.TextField( CommonDefine.COINBLOCKHOLE_WAITTIME.ToString() ), CommonDefine.COINBLOCKHOLE_WAITTIME );
 			GUILayout.EndHorizontal();
 
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "부스터 아이템 쿨타임" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.BOOST_GAME_COOLTIME = Convert.ToSingle( GUILayout.TextField( CommonDefine.BOOST_GAME_COOLTIME.ToString() ) );
+			CommonDefine.BOOST_GAME_COOLTIME = ToSingle( GUILayout.TextField( CommonDefine.BOOST_GAME_COOLTIME.ToString() ), CommonDefine.BOOST_GAME_COOLTIME );
 			GUILayout.EndHorizontal();
 
 
@@ -248,42 +248,42 @@ public class CommonDefineChanger : MonoBehaviour
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "피버 모드에 필요한 공 히트 수" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.FEVER_GAUGE_PER_HITBALL = Convert.ToSingle( GUILayout.TextField( CommonDefine.FEVER_GAUGE_PER_HITBALL.ToString() ) );
+			CommonDefine.FEVER_GAUGE_PER_HITBALL = ToSingle( GUILayout.TextField( CommonDefine.FEVER_GAUGE_PER_HITBALL.ToString() ), CommonDefine.FEVER_GAUGE_PER_HITBALL );
 			GUILayout.EndHorizontal();
 			
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "공 미스 시 피버 게이지 감소 양(히트로 채워지는양 의 배수)" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.FEVER_GAUGE_MISSBALL_FOR_MULTY_HITBALL = Convert.ToSingle( GUILayout.TextField( CommonDefine.FEVER_GAUGE_MISSBALL_FOR_MULTY_HITBALL.ToString() ) );
+			CommonDefine.FEVER_GAUGE_MISSBALL_FOR_MULTY_HITBALL = ToSingle( GUILayout.TextField( CommonDefine.FEVER_GAUGE_MISSBALL_FOR_MULTY_HITBALL.ToString() ), CommonDefine.FEVER_GAUGE_MISSBALL_FOR_MULTY_HITBALL );
 			GUILayout.EndHorizontal();
 			
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "피버 모드시 초당 감소량(공 갯수 의 배수)" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.FEVER_GAUGE_MINUS_FROM_FEVERMODE = Convert.ToSingle( GUILayout.TextField( CommonDefine.FEVER_GAUGE_MINUS_FROM_FEVERMODE.ToString() ) );
+			CommonDefine.FEVER_GAUGE_MINUS_FROM_FEVERMODE = ToSingle( GUILayout.TextField( CommonDefine.FEVER_GAUGE_MINUS_FROM_FEVERMODE.ToString() ), CommonDefine.FEVER_GAUGE_MINUS_FROM_FEVERMODE );
 			GUILayout.EndHorizontal();
 			
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "피버 모드시 공 속도" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.FEVER_MODE_BALL_SPEED = Convert.ToSingle( GUILayout.TextField( CommonDefine.FEVER_MODE_BALL_SPEED.ToString() ) );
+			CommonDefine.FEVER_MODE_BALL_SPEED = ToSingle( GUILayout.TextField( CommonDefine.FEVER_MODE_BALL_SPEED.ToString() ), CommonDefine.FEVER_MODE_BALL_SPEED );
 			GUILayout.EndHorizontal();
 			
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "피버 모드시 공 파워" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.FEVER_MODE_BALL_POWER = Convert.ToSingle( GUILayout.TextField( CommonDefine.FEVER_MODE_BALL_POWER.ToString() ) );
+			CommonDefine.FEVER_MODE_BALL_POWER = ToSingle( GUILayout.TextField( CommonDefine.FEVER_MODE_BALL_POWER.ToString() ), CommonDefine.FEVER_MODE_BALL_POWER );
 			GUILayout.EndHorizontal();
 			
 			//////////////////////////////
 			GUILayout.BeginHorizontal();
 			GUILayout.TextArea( "피버 모드시 배경음악 속도" );
 			GUILayout.FlexibleSpace();
-			CommonDefine.FEVER_MODE_BGA_SPEED = Convert.ToSingle( GUILayout.TextField( CommonDefine.FEVER_MODE_BGA_SPEED.ToString() ) );
+			CommonDefine.FEVER_MODE_BGA_SPEED = ToSingle( GUILayout.TextField( CommonDefine.FEVER_MODE_BGA_SPEED.ToString() ), CommonDefine.FEVER_MODE_BGA_SPEED );
 			GUILayout.EndHorizontal();
 
 
@@ -299,6 +299,20 @@ public class CommonDefineChanger : MonoBehaviour
 			}
 		}
 	}
+
+    //////////////////////////////
+    // The typed number, or the old value while the text is none (empty, a lone minus sign)
+    static int ToInt32( string text, int value )
+    {
+        int result;
+        return int.TryParse( text, out result ) ? result : value;
+    }
+
+    static float ToSingle( string text, float value )
+    {
+        float result;
+        return float.TryParse( text, out result ) ? result : value;
+    }
 
     //////////////////////////////
     void ClearData()

@@ -13,6 +13,11 @@ public class LowSpecDeactiver : MonoBehaviour
         gameObject.SetActive(!Singleton<SettingManager>.Instance.IsLowSpec);
     }
 
+    void OnDestroy()
+    {
+        Singleton<SettingManager>.Instance.eventChangeLowSpec -= OnChangeLowSpec;
+    }
+
     void OnChangeLowSpec()
     {
         gameObject.SetActive(!Singleton<SettingManager>.Instance.IsLowSpec);

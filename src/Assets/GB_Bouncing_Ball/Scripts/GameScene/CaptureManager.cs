@@ -130,6 +130,10 @@ public class CaptureManager : MonoSingletonNoCreate<CaptureManager>
         }
 
         var tex = MergeTexture(texs.ToArray());
+        foreach (var t in texs)
+        {
+            if (t != tex) Destroy(t);
+        }
 
         return tex;
     }
@@ -189,6 +193,7 @@ public class CaptureManager : MonoSingletonNoCreate<CaptureManager>
         var tex = Capture(isUseLogo);
         var path = Application.temporaryCachePath + "/" + Utility.CurrentUtcTime() + ".png";
         File.WriteAllBytes(path, tex.EncodeToPNG());
+        Destroy(tex);
         Utility.SafeInvoke(eventComplete, path);
     }
 
@@ -203,10 +208,12 @@ public class CaptureManager : MonoSingletonNoCreate<CaptureManager>
         {
             while(true)
             {
-                var fileObject = new AndroidJavaObject("java.io.File", path);
-                if(fileObject.Call<bool>("exists"))
+                using (var fileObject = new AndroidJavaObject("java.io.File", path))
                 {
-                    break;
+                    if(fileObject.Call<bool>("exists"))
+                    {
+                        break;
+                    }
                 }
 
                 yield return new WaitForSecondsRealtime(0.5f);

@@ -7,11 +7,15 @@ public class UILocalizeFont : MonoBehaviour {
 
 	string m_defFont = string.Empty;
 	int m_defFontSize;
+	Vector3 m_defPosition;
 	
 	UILabel m_label;
 	TextMesh m_textMesh;
 
 	void OnEnable () {
+
+		if (string.IsNullOrEmpty (m_defFont))
+			m_defPosition = this.transform.localPosition;
 
 		var label = this.GetComponent<UILabel>();
 		if ( null != label && null != label.trueTypeFont)
@@ -27,7 +31,7 @@ public class UILocalizeFont : MonoBehaviour {
 		else
 		{
 			m_textMesh = this.GetComponent<TextMesh>();
-			if (string.IsNullOrEmpty (m_defFont)) 
+			if (m_textMesh != null && string.IsNullOrEmpty (m_defFont)) 
 			{
 				m_defFont = m_textMesh.font.name;
 				m_defFontSize = m_textMesh.fontSize;
@@ -68,7 +72,7 @@ public class UILocalizeFont : MonoBehaviour {
 			}
 
 			if (isUseOffset)
-				this.transform.localPosition = new Vector3 (this.transform.localPosition.x + offset.x, this.transform.localPosition.y + offset.y, this.transform.localPosition.z);
+				this.transform.localPosition = new Vector3 (m_defPosition.x + offset.x, m_defPosition.y + offset.y, m_defPosition.z);
 		}
 	}
 }

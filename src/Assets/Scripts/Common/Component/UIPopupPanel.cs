@@ -96,6 +96,7 @@ public class UIPopupPanel : MonoBehaviourObject
         
         OnIn(0 == m_inCount);
         m_isIn = true;
+        m_isOut = false;
         m_isFocus = true;
         RebuildDepth(depth);
         
@@ -147,6 +148,7 @@ public class UIPopupPanel : MonoBehaviourObject
             return;
 
         m_isFirstOut = isFirstOut;
+        StopCoroutine(waitAnimationAndOutCoroutine);
 
         OnOut();
 

@@ -23,9 +23,8 @@ public class AnalyticsManager : MonoSingletonNoCreate<AnalyticsManager>
         {
             PhaseGame.Instance.eventPlayGame    -= OnPlayGame;
             PhaseGame.Instance.eventEndGame     -= OnEndGame;
-            
-            UIPopupPanelManager.eventFocusPanel -= OnFocusPanel;
         }
+        UIPopupPanelManager.eventFocusPanel -= OnFocusPanel;
         googleAnalytics.StopSession();
     }
     #endregion
@@ -146,7 +145,7 @@ public class AnalyticsManager : MonoSingletonNoCreate<AnalyticsManager>
         for (CommonDefine.ITEMTYPE type = CommonDefine.ITEMTYPE.FIREBALL; type < CommonDefine.ITEMTYPE.COUNT; ++type)
         {
             googleAnalytics.LogEvent ("EndGame", "MadeItem" , type.ToString(), ItemObjectManager.Instance.GetItemMakeCount(type));
-            googleAnalytics.LogEvent ("EndGame", "GotItem" , type.ToString(), ItemObjectManager.Instance.GetItemMakeCount(type));
+            googleAnalytics.LogEvent ("EndGame", "GotItem" , type.ToString(), ItemObjectManager.Instance.GetItemGetCount(type));
         }
         for (CommonDefine.WALLEFFECTTYPE type = CommonDefine.WALLEFFECTTYPE.GLUE; type < CommonDefine.WALLEFFECTTYPE.COUNT; ++type)
         {

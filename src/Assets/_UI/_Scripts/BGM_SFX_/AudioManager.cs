@@ -27,6 +27,7 @@ public class AudioManager : MonoSingletonNoCreate<AudioManager>
     private AudioListener                   m_audioListener = null;
     private List<AudioSourceClip>           m_vBgaAudioSource = new List<AudioSourceClip>();
     private List<AudioSourceClip>           m_vEffectAudioSources = new List<AudioSourceClip>();
+    private Coroutine                       m_coroutineVolumeAnim = null;
 
     private float m_bgaVolume = 1.0f;
     private float m_effectVolume = 1.0f;
@@ -258,7 +259,7 @@ public class AudioManager : MonoSingletonNoCreate<AudioManager>
         {
             sourceClip.src.Stop();
             sourceClip.src.clip = null;
-            m_vBgaAudioSource.Remove(sourceClip);
+            sourceClip.clip = null;
         }
     }
 
@@ -326,9 +327,9 @@ public class AudioManager : MonoSingletonNoCreate<AudioManager>
     public void SetVolumeAnim(AudioClip clip, float startVolume, float endVolume, float deltaTime, bool isEndStop)
     {
         if (m_isPlayVolumeAnim)
-            StopAllCoroutines();
+            StopCoroutine(m_coroutineVolumeAnim);
 
-        StartCoroutine(VolumeAnim(clip, startVolume, endVolume, deltaTime, isEndStop));
+        m_coroutineVolumeAnim = StartCoroutine(VolumeAnim(clip, startVolume, endVolume, deltaTime, isEndStop));
     }
 
 

@@ -39,8 +39,8 @@ public class CombineMeshesAndTextures : MonoBehaviour
 
                 if (!textureStore.ContainsKey(albedoCopy))
                 {
-                    atlas.SetPixels((i % numTextures) * textureWidth, (i / numTextures) * textureWidth, textureWidth, textureWidth, albedoCopy.GetPixels());
-                    textureStore.Add(albedoCopy, new Vector2(i % numTextures, i / numTextures));
+                    atlas.SetPixels((textureStore.Count % numTextures) * textureWidth, (textureStore.Count / numTextures) * textureWidth, textureWidth, textureWidth, albedoCopy.GetPixels());
+                    textureStore.Add(albedoCopy, new Vector2(textureStore.Count % numTextures, textureStore.Count / numTextures));
                 }
             }
             atlas.Apply();

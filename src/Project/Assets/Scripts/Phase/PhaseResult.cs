@@ -34,8 +34,6 @@ public class PhaseResult : PhaseBase
 		{
 			PlayResult();
 		}
-		
-		m_gamePlayCount = MonoSingletonNoCreate<AccountManager>.Instance.PlayCount;
 
 		if (!MonoSingletonNoCreate<AccountManager>.Instance.LastPlayedDataInfo.isWeeklyBestScore)
 		{
@@ -103,6 +101,8 @@ public class PhaseResult : PhaseBase
 			}
 
 		}
+
+		m_gamePlayCount = MonoSingletonNoCreate<AccountManager>.Instance.PlayCount;
 	}
 	
 	void PlayPowerUp()

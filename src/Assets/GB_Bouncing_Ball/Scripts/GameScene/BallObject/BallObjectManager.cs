@@ -34,7 +34,7 @@ public class BallObjectManager : MonoSingletonNoCreate<BallObjectManager>
 
     public void PlayGame(int ballId, int ballUpgradeLevel, float damageBonus)
     {
-        m_playBallInfo = new PlayBallInfo(MonoSingletonNoCreate<AccountManager>.Instance.CurrentBallId, MonoSingletonNoCreate<AccountManager>.Instance.BallUpgradeLevel, damageBonus);
+        m_playBallInfo = new PlayBallInfo(ballId, ballUpgradeLevel, damageBonus);
 
         var ball = CommonDefine.GetBall(ballId);
         ResourceManager.LoadBall(ball.assetId, out m_texDefault, out m_texAttack, out m_texGroggy);
