@@ -336,15 +336,15 @@ public class AccountManager : MonoSingletonNoCreate<AccountManager> {
 
 		//현재 발동하지 않은 보너스 타입의 리스트
 		var skillTypeRateList = new float[CommonDefine.BALL_COLLECTION_SKILL_TYPE_RATE.Length];
-		for (int skillTypeArray = 0; skillTypeArray < 4; skillTypeArray++) {
+		for (int typeIndex = 0; typeIndex < 4; typeIndex++) {
 			var bFind = false;
 			foreach (var check in m_vPlayedBallCollectionBonusSkill) {
-				if ((int)check.skillType == skillTypeArray) {
+				if ((int)check.skillType == typeIndex) {
 					bFind = true;
 					break;
 				}
 			}
-			skillTypeRateList[skillTypeArray] = bFind ? 0 : CommonDefine.BALL_COLLECTION_SKILL_TYPE_RATE[skillTypeArray];
+			skillTypeRateList[typeIndex] = bFind ? 0 : CommonDefine.BALL_COLLECTION_SKILL_TYPE_RATE[typeIndex];
 		}
 		
 		//스킬 타입의 리스트 중 현재는 아이템을 획득한 보너스 타입이 나왔는지 체크
@@ -654,7 +654,7 @@ public class AccountManager : MonoSingletonNoCreate<AccountManager> {
 	}
 
 	public void DrawBall(int collectionId) {
-		bool couple = collectionId != -1;
+		bool isGem = collectionId != -1;
 		if (collectionId == -1) {
 			if (TryUseCoin(CommonDefine.COIN_WIN_A_PRIZE)) {
 				var collectionList = CommonDefine.GetBallCollectionList();
@@ -666,8 +666,8 @@ public class AccountManager : MonoSingletonNoCreate<AccountManager> {
 					index++;
 				}
 				
-				int v = Utility.RandomFromRate(drawrateList);
-				collectionId = collectionList[v].id;
+				int collectionIndex = Utility.RandomFromRate(drawrateList);
+				collectionId = collectionList[collectionIndex].id;
 			}
 			else {
 				return;
@@ -678,20 +678,20 @@ public class AccountManager : MonoSingletonNoCreate<AccountManager> {
 		}
 		
 		List<CommonDefine.Ball> list = CommonDefine.GetBallListFromCollection(collectionId);
-		float[] drawrateList1 = new float[list.Count];
-		int k = 0;
+		float[] ballDrawrateList = new float[list.Count];
+		int ballIndex = 0;
 		foreach (var currentBall in list) {
-			drawrateList1[k] = couple && currentBall.drawrate > 0 ? 1 : currentBall.drawrate;
-			k++;
+			ballDrawrateList[ballIndex] = isGem && currentBall.drawrate > 0 ? 1 : currentBall.drawrate;
+			ballIndex++;
 		}
 		
-		int drawBallIndex = Utility.RandomFromRate(drawrateList1);
+		int drawBallIndex = Utility.RandomFromRate(ballDrawrateList);
 		var findball = list[drawBallIndex];
 		bool isNew = !IsMyBall(findball.id);
 		AddBall(findball.id);
 		
 		Utility.SafeInvoke(eventDrawBall, findball.id, isNew);
-		MonoSingletonNoCreate<AnalyticsManager>.Instance.DrawBall(couple);
+		MonoSingletonNoCreate<AnalyticsManager>.Instance.DrawBall(isGem);
 
 	}
 
@@ -950,22 +950,22 @@ public class AccountManager : MonoSingletonNoCreate<AccountManager> {
 
 	//볼 모으기 안에서 내가 가지고 있는 볼을 컬렉션별로 체크
 	public List<int> GetBallListFromCollectionId(int collectionId) {
-		List<int> vScore;
-		if (!m_dictBallCollection.TryGetValue(collectionId, out vScore)) {
-			vScore = new List<int>();
+		List<int> vBall;
+		if (!m_dictBallCollection.TryGetValue(collectionId, out vBall)) {
+			vBall = new List<int>();
 		}
-		return vScore;
+		return vBall;
 	}
 
 	//컬렉션중에 가지고 있는 공과 없는 공을 소비하여 나온 공의 갯수를 체크하여 컬랙션 완료 상태 체크
 	public bool IsCollected(int collectionId) {
-		List<int> vScore;
-		if (!m_dictBallCollection.TryGetValue(collectionId, out vScore)) {
-			vScore = new List<int>();
+		List<int> vBall;
+		if (!m_dictBallCollection.TryGetValue(collectionId, out vBall)) {
+			vBall = new List<int>();
 		}
 
 		CommonDefine.BallCollection collectInfo = CommonDefine.GetBallCollection(collectionId);
-		return vScore.Count == collectInfo.vBallId.Count;
+		return vBall.Count == collectInfo.vBallId.Count;
 	}
 
 	//공 강화 처리

@@ -313,7 +313,7 @@ public class ShopManager : MonoSingletonNoCreate<ShopManager>, IStoreListener
 
 	private void PurchaseComplete(bool isSuccess)
 	{		
-		bool isGem = false;
+		bool isPurchased = false;
 
 		if (m_storeController != null && m_isPurchasePending && !string.IsNullOrEmpty(m_purchaseProductId))
 		{
@@ -336,12 +336,12 @@ public class ShopManager : MonoSingletonNoCreate<ShopManager>, IStoreListener
 				if (g.iapId == m_purchaseProductId)
 				{
 					PurchasedGem(g);
-					isGem = true;
+					isPurchased = true;
 					break;
 				}
 			}
 
-			if (!isGem)
+			if (!isPurchased)
 			{
 				List<CommonDefine.Ball> vBall = CommonDefine.GetBallList();
 				foreach (var ball in vBall)
@@ -349,14 +349,14 @@ public class ShopManager : MonoSingletonNoCreate<ShopManager>, IStoreListener
 					if (ball.iapId == m_purchaseProductId)
 					{
 						PurchasedBall(ball);
-						isGem = true;
+						isPurchased = true;
 						break;
 					}
 				}
 			}
 		}
 
-		Utility.SafeInvoke<bool>(eventPurchaseComplete, isGem);
+		Utility.SafeInvoke<bool>(eventPurchaseComplete, isPurchased);
 
 		m_purchaseProductId = string.Empty;
 

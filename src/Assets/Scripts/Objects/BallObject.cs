@@ -286,9 +286,9 @@ public class BallObject : MonoBehaviourObject
         if (m_isBoost)
             return 0;
 
-        int allowDamage = hp - (int)m_currentDamage;
+        int remainHp = hp - (int)m_currentDamage;
         m_currentDamage = Mathf.Max(0, m_currentDamage - hp);
-        if (allowDamage > 0 && m_currentDamage <= 0)
+        if (remainHp > 0 && m_currentDamage <= 0)
         {
             if (_rigidbody2D.velocity.y >= 0)
             {
@@ -302,7 +302,7 @@ public class BallObject : MonoBehaviourObject
         if (m_isFireBall && m_currentDamage <= 0)
             StopFireBall();
 
-        return allowDamage;   // 벽돌의 남은 hp
+        return remainHp;   // 벽돌의 남은 hp
     }
 
     public void HitTopWall()

@@ -25,9 +25,9 @@ public class PanelTutorial : UIPopupPanel
 
         var equipBall = CommonDefine.GetBall(MonoSingletonNoCreate<AccountManager>.Instance.CurrentBallId);
         Texture2D ballTex;
-        Texture2D ball1PTex;
-        Texture2D ball2PTex;
-        ResourceManager.LoadBall(equipBall.assetId, out ballTex, out ball1PTex, out ball2PTex);
+        Texture2D ballAttackTex;
+        Texture2D ballGroggyTex;
+        ResourceManager.LoadBall(equipBall.assetId, out ballTex, out ballAttackTex, out ballGroggyTex);
         texBall.mainTexture = ballTex;
 
         foreach (var text in panelTutorialTexts)

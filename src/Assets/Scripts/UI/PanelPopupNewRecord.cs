@@ -31,8 +31,8 @@ public class PanelPopupNewRecord : UIPopupPanel
     {
         labelScore.text = MonoSingletonNoCreate<AccountManager>.Instance.LastPlayedDataInfo.score.ToString();
 
-        UIButton[] btnShares = btnVideoShare.GetComponents<UIButton>();
-        foreach (UIButton shareButton in btnShares)
+        UIButton[] videoShareButtons = btnVideoShare.GetComponents<UIButton>();
+        foreach (UIButton shareButton in videoShareButtons)
         {
             shareButton.isEnabled = MonoSingletonNoCreate<VideoShareManager>.Instance.IsRecoredVideo;
         }
@@ -73,8 +73,8 @@ public class PanelPopupNewRecord : UIPopupPanel
         MonoSingletonNoCreate<CommonUI>.Instance.HideCoinGem(true);
         MonoSingletonNoCreate<CaptureManager>.Instance.ShowLogo(true);
 
-        bool masterTextureLimit = Singleton<SettingManager>.Instance.IsLowSpec;
-        if (masterTextureLimit)
+        bool isLowSpec = Singleton<SettingManager>.Instance.IsLowSpec;
+        if (isLowSpec)
         {
             QualitySettings.masterTextureLimit = 0;
         }
@@ -85,7 +85,7 @@ public class PanelPopupNewRecord : UIPopupPanel
 
         yield return null;
 
-        if (masterTextureLimit)
+        if (isLowSpec)
         {
             QualitySettings.masterTextureLimit = 1;
         }

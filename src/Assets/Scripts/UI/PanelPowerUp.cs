@@ -343,8 +343,8 @@ public class PanelPowerUp : UIPopupPanel
         MonoSingletonNoCreate<CommonUI>.Instance.HideCoinGem(true);
         MonoSingletonNoCreate<CaptureManager>.Instance.ShowLogo(true);
 
-        bool masterTextureLimit = Singleton<SettingManager>.Instance.IsLowSpec;
-        if (masterTextureLimit)
+        bool isLowSpec = Singleton<SettingManager>.Instance.IsLowSpec;
+        if (isLowSpec)
         {
             QualitySettings.masterTextureLimit = 0;
         }
@@ -355,7 +355,7 @@ public class PanelPowerUp : UIPopupPanel
 
         yield return null;
 
-        if (masterTextureLimit)
+        if (isLowSpec)
         {
             QualitySettings.masterTextureLimit = 1;
         }

@@ -133,10 +133,10 @@ public class PanelResult : UIPopupPanel
 
 		UpdateCoinPossible();
 
-		var i = AccountManager.Instance.BallUpgradeLevel;
-		labelPowerUpLevel.text = Localization.Format("Lv.Num", i);
+		var level = AccountManager.Instance.BallUpgradeLevel;
+		labelPowerUpLevel.text = Localization.Format("Lv.Num", level);
 
-		var isMax = i >= CommonDefine.BALL_POWER_MAX_LEVEL;
+		var isMax = level >= CommonDefine.BALL_POWER_MAX_LEVEL;
 		foreach (var go in objPowerMaxLevels)
 			go.SetActive(isMax);
 		foreach (var go in objPowerNoMaxLevels)

@@ -6,7 +6,7 @@ public class PhaseResult : PhaseBase
 {
 	[SerializeField] AudioClip audioGameOver = null;
 
-	int m_isNewBallId;
+	int m_newBallId;
 	int m_gamePlayCount = -1;
 
 	public PhaseResult()
@@ -142,7 +142,7 @@ public class PhaseResult : PhaseBase
 
 	void PlayNewBall(int ballId)
 	{
-		m_isNewBallId = ballId;
+		m_newBallId = ballId;
 
 		CloseAllPanelAndPlay(PlayNewBallPanel);
 	}
@@ -152,7 +152,7 @@ public class PhaseResult : PhaseBase
 		PanelNewBall panel = MonoSingletonNoCreate<PopupUI>.Instance.GetPanel<PanelNewBall>();
 		panel.eventBack = OnNewBallBack;
 		panel.eventStart = OnNewBallStart;
-		panel.SetData(m_isNewBallId);
+		panel.SetData(m_newBallId);
 
 		UIPopupPanelManager.Play(panel);
 	}
