@@ -357,8 +357,7 @@ public class AccountManager : MonoSingletonNoCreate<AccountManager> {
 
 		//보너스 지속 타임 계산
 
-		var skillTimeRateList = CommonDefine.BALL_COLLECTION_SKILL_TIME_RATE;
-		var skillTimeIndex = Utility.RandomFromRate(skillTimeRateList);
+		var skillTimeIndex = Utility.RandomFromRate(CommonDefine.BALL_COLLECTION_SKILL_TIME_RATE);
 		int skillTimeSec = CommonDefine.BALL_COLLECTION_SKILL_TIME[skillTimeIndex];
 
 		//스킬 수치
@@ -970,8 +969,7 @@ public class AccountManager : MonoSingletonNoCreate<AccountManager> {
 
 	//공 강화 처리
 	public bool IsBallUpgradePossible() {
-		int level = BallUpgradeLevel;
-		if (level >= MaxUpgradeLevel) {
+		if (BallUpgradeLevel >= MaxUpgradeLevel) {
 			return false;
 		}
 

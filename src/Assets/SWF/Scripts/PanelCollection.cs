@@ -159,7 +159,7 @@ public class PanelCollection : UIPopupPanel
 	{
 		gachaPossibleObject.SetActive(
 			(!MonoSingletonNoCreate<AccountManager>.Instance.IsCollected(m_currentCollectionId)) && 
-			(!(MonoSingletonNoCreate<AccountManager>.Instance.Gem < CommonDefine.GEM_GACHA))
+			(MonoSingletonNoCreate<AccountManager>.Instance.Gem >= CommonDefine.GEM_GACHA)
 		);
 	}
 	

@@ -105,7 +105,7 @@ public class ScaleObjectFromDistance : MonoBehaviourObject
 		var screenHeight = (float)Screen.height;
 
 		var currentRatio = screenHeight / screenWidth;
-		var criteriaRatio = 1.775f;
+		var criteriaRatio = DEFAULT_SCREEN_HEIGHT / DEFAULT_SCREEN_WIDTH;
 		var value = currentRatio / criteriaRatio;
 
 		// サイズが大きくなっているがUpは行わないってことはそのままで良し

@@ -17,8 +17,7 @@ public class SettingManager : Singleton<SettingManager>
 
 	public void Init()
 	{
-		CommonDefine.LANGUAGE temp = Language;
-		if (temp == CommonDefine.LANGUAGE.Invalid)
+		if (Language == CommonDefine.LANGUAGE.Invalid)
 		{
 			InitLanguage();
 		}

@@ -325,7 +325,7 @@ public class BallObject : MonoBehaviourObject
         }
 
         //정상적인 판정. 판정시 hp 회복, 스피드 업
-        if (judgment == 0 || judgment == CommonDefine.JUDGMENT.NORMAL)
+        if (judgment == CommonDefine.JUDGMENT.PERFECT || judgment == CommonDefine.JUDGMENT.NORMAL)
         {
             if (IsAttachedObject)
                 m_attacherObject.DetachObject(_gameObject);
@@ -412,7 +412,7 @@ public class BallObject : MonoBehaviourObject
 
     private void UpdateDownCollider()
     {
-        ballDownCollider.SetActive(m_state != 0 && !IsUpDirection);
+        ballDownCollider.SetActive(m_state != CommonDefine.BALLSTATE.READY && !IsUpDirection);
     }
 
 

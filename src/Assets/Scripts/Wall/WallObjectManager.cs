@@ -199,11 +199,11 @@ public class WallObjectManager : MonoSingletonNoCreate<WallObjectManager>
 
 		if(m_vNextWallType.Count == 0)
 		{
-			for(CommonDefine.WALLTYPE wallType = CommonDefine.WALLTYPE.WALL1; (int)wallType <= 5; wallType++)
+			for(CommonDefine.WALLTYPE wallType = CommonDefine.WALLTYPE.WALL1; wallType <= CommonDefine.WALLTYPE.WALL5; wallType++)
 				m_vNextWallType.Add (wallType);
 
 			List<CommonDefine.WALLTYPE> vWallType = new List<CommonDefine.WALLTYPE> ();
-			for(CommonDefine.WALLTYPE wallType = CommonDefine.WALLTYPE.WALL1; (int)wallType <= 5; wallType++)
+			for(CommonDefine.WALLTYPE wallType = CommonDefine.WALLTYPE.WALL1; wallType <= CommonDefine.WALLTYPE.WALL5; wallType++)
 			{
 				if(m_lastWallType != wallType)
 					vWallType.Add (wallType);

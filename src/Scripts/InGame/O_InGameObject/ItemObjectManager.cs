@@ -20,8 +20,8 @@ public class ItemObjectManager : MonoSingletonNoCreate<ItemObjectManager>
 	/// <summary>
 	/// Count Collection
 	/// </summary>
-	private int[] m_itemMakeCount = new int[(int)CommonDefine.ITEMTYPE.COINS+1];
-	private int[] m_itemGetCount = new int[(int)CommonDefine.ITEMTYPE.COINS+1];
+	private int[] m_itemMakeCount = new int[(int)CommonDefine.ITEMTYPE.COUNT];
+	private int[] m_itemGetCount = new int[(int)CommonDefine.ITEMTYPE.COUNT];
 
 	#endregion
 	#region Public methods
@@ -29,8 +29,8 @@ public class ItemObjectManager : MonoSingletonNoCreate<ItemObjectManager>
 	{
 		Clear();
 
-		m_itemMakeCount = new int[(int)CommonDefine.ITEMTYPE.COINS+1];
-		m_itemGetCount = new int[(int)CommonDefine.ITEMTYPE.COINS+1];
+		m_itemMakeCount = new int[(int)CommonDefine.ITEMTYPE.COUNT];
+		m_itemGetCount = new int[(int)CommonDefine.ITEMTYPE.COUNT];
 	}
 
 	public void Clear()
@@ -118,7 +118,7 @@ public class ItemObjectManager : MonoSingletonNoCreate<ItemObjectManager>
 
 		float random = Random.Range(0.0f, m_birthRateTotal);
 
-		for(int i = 0; i <= (int)CommonDefine.ITEMTYPE.COINS; i++)
+		for(int i = 0; i < (int)CommonDefine.ITEMTYPE.COUNT; i++)
 		{
 			if (random <= CommonDefine.ITEM_BRITHRATE[i])
 			{

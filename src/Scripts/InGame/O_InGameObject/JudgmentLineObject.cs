@@ -47,7 +47,7 @@ public class JudgmentLineObject : MonoSingletonNoCreate<JudgmentLineObject>
 
 	private void Update()
 	{
-		float delta = (float)(Mathf.Max(0.0f, NormalDelta) / CommonDefine.JUDGMENT_NORMAL_DELTA);
+		float delta = Mathf.Max(0.0f, NormalDelta) / CommonDefine.JUDGMENT_NORMAL_DELTA;
 
 		judgmentLineObjectSprite.SetScale(delta);
 	}

@@ -37,7 +37,7 @@ public class CommonDefineChanger : MonoBehaviour
 	void OnGUI()
 	{
 		float referenceWidth = 500.0f;
-		float referenceHeight = ((float)referenceWidth*Screen.height)/(float)Screen.width;
+		float referenceHeight = (referenceWidth*Screen.height)/(float)Screen.width;
 		
 		GUI.matrix = Matrix4x4.TRS( Vector3.zero, Quaternion.identity, new Vector3( Screen.width / referenceWidth, Screen.height / referenceHeight, 1) );
 

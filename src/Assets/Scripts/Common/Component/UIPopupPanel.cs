@@ -190,7 +190,7 @@ public class UIPopupPanel : MonoBehaviourObject
         {
             foreach (var item in UIRoot.list)
             {
-                if (item.gameObject.layer == base.gameObject.layer)
+                if (item.gameObject.layer == gameObject.layer)
                 {
                     Utility.SetParentSaveChildLocalTranform(item.transform, _transform);
                     break;
@@ -219,7 +219,7 @@ public class UIPopupPanel : MonoBehaviourObject
     public void RebuildDepth(int depth)
     {
         if (0 == depth) return;
-        BuildDepth(base.transform, depth);
+        BuildDepth(transform, depth);
     }
     private void BuildDepth(Transform trans, int depth)
     {

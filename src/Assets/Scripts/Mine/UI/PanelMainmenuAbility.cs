@@ -132,7 +132,7 @@ public class PanelMainmenuAbility : MonoBehaviourObject
 
 	IEnumerator WaitAndUpdateSkill(float waitTime)
 	{
-		yield return new WaitForSeconds(1.0f);
+		yield return new WaitForSeconds(waitTime);
 		UpdateSkill();
 	}
 	

@@ -140,7 +140,7 @@ public class AnalyticsManager : MonoSingletonNoCreate<AnalyticsManager>
         googleAnalytics.LogEvent ("EndGame", "ShopOpenCount" , string.Empty, PhaseGame.Instance.ShopOpenCount);
         googleAnalytics.LogEvent ("EndGame", "DragBallCount" , string.Empty, PhaseGame.Instance.DragBallCount);
         googleAnalytics.LogEvent ("EndGame", "Score" , string.Empty, AccountManager.Instance.LastPlayedDataInfo.score);
-        googleAnalytics.LogEvent ("EndGame", "Coin" , string.Empty, (int)AccountManager.Instance.LastGameCoin);
+        googleAnalytics.LogEvent ("EndGame", "Coin" , string.Empty, AccountManager.Instance.LastGameCoin);
 
         for (CommonDefine.ITEMTYPE type = CommonDefine.ITEMTYPE.FIREBALL; type < CommonDefine.ITEMTYPE.COUNT; ++type)
         {
